@@ -1,0 +1,23 @@
+using System;
+
+namespace NorvaLia
+{
+	/// <summary>
+	/// Исключение - ошибка при парсинге Txt.
+	/// </summary>
+	internal class TxtParseException : Exception
+	{
+		/// <summary>
+		/// The HResult gives callers a fixed code for text parse errors.
+		/// </summary>
+		public TxtParseException()
+		{
+			HResult = unchecked((int)0xE0000004);
+		}
+
+		public TxtParseException(string message) : base(message)
+		{
+            HResult = unchecked((int)0xE0000004);
+		}
+	}
+}
