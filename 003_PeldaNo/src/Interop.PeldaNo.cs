@@ -148,7 +148,7 @@ namespace PeldaNo
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
     [System.Runtime.InteropServices.ComSourceInterfacesAttribute("PeldaNo._ICGRRecorderEvents\0\0")]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FCanCreate)]
-    public class CALRAFENRecorderClass : ICGRRecorder, CALRAFENRecorder, _ICGRRecorderEvents_Event
+    public partial class CALRAFENRecorderClass : ICGRRecorder, CALRAFENRecorder, _ICGRRecorderEvents_Event
     {
         
         /// <summary>

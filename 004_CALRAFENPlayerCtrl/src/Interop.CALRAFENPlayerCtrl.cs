@@ -147,7 +147,7 @@ namespace CALRAFENPlayerCtrl
   [ClassInterface(ClassInterfaceType.None)]
   [Guid("FB7FFDA6-DBD4-4A2C-8CC6-F6F2C4F34C3C")]
   [ComSourceInterfaces("CALRAFENPlayerCtrl.ICGRPlayerEvents\0\0")]
-  public class CALRAFENPlayerCtrlClass : ICGRPlayer, CALRAFENPlayerCtrl, ICGRPlayerEvents_Event
+  public partial class CALRAFENPlayerCtrlClass : ICGRPlayer, CALRAFENPlayerCtrl, ICGRPlayerEvents_Event
   {
     /// <summary>
     /// PreserveSig passes the control's return value through unchanged and never turns a failure

@@ -108,7 +108,7 @@ namespace BraleNex
     [Guid("1364F077-F046-4C18-AB9C-CEC09A24523A")]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [TypeLibType(TypeLibTypeFlags.FDispatchable)]
-    public interface IBraleNex
+    public partial interface IBraleNex
     {
         
         /// <summary>
@@ -206,7 +206,7 @@ namespace BraleNex
     [ClassInterface(ClassInterfaceType.None)]
     [ComSourceInterfaces("BraleNex.IBraleNexEvents\0\0")]
     [TypeLibType(TypeLibTypeFlags.FCanCreate)]
-    public class BraleNexClass : IBraleNex, BraleNex, IBraleNexEvents_Event
+    public partial class BraleNexClass : IBraleNex, BraleNex, IBraleNexEvents_Event
     {   
         // IBraleNex methods
         [DispId(1)]

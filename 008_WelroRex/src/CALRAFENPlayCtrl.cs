@@ -1,0 +1,96 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace WelroRex
+{
+    /// <summary>
+    /// The in-document play control's default interface: its label and its time stamp, a Windows
+    /// FILETIME (100 ns ticks since 1601 UTC). The control's real IID and DispIds are not in this
+    /// repository: the Guid below is a placeholder, and no DispIds are given.
+    /// </summary>
+    [ComImport]
+    [Guid("4A74238C-D8C8-459B-A483-11EBC6A63C72")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    [TypeLibType(TypeLibTypeFlags.FDispatchable)]
+    public interface IHCPlayControl
+    {
+        string Name { [return: MarshalAs(UnmanagedType.BStr)] get; }
+
+        ulong Time { get; }
+    }
+
+    /// <summary>
+    /// Coclass interface of the control Word holds as an inline shape. It carries IHCPlayControl's
+    /// IID, which RtfObjData asks OleLoad for.
+    /// </summary>
+    [ComImport]
+    [Guid("4A74238C-D8C8-459B-A483-11EBC6A63C72")]
+    [CoClass(typeof(CALRAFENPlayCtrlClass))]
+    public interface CALRAFENPlayCtrl : IHCPlayControl, _IHCPlayControlEvents_Event
+    {
+    }
+
+    [ClassInterface(ClassInterfaceType.None)]
+    [ComSourceInterfaces("WelroRex._IHCPlayControlEvents\0\0")]
+    [Guid("A0418111-CD85-4969-8385-297EC9EBB3A8")]
+    [TypeLibType(TypeLibTypeFlags.FCanCreate | TypeLibTypeFlags.FControl)]
+    [ComImport]
+    public class CALRAFENPlayCtrlClass : IHCPlayControl, CALRAFENPlayCtrl, _IHCPlayControlEvents_Event
+    {
+        public virtual extern string Name { [MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; }
+
+        public virtual extern ulong Time { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+    }
+
+    /// <summary>
+    /// No event members: the provider is written with add_/remove_ methods, which cannot implement
+    /// a C# event, and nothing subscribes to OnNotify.
+    /// </summary>
+    [ComEventInterface(typeof(_IHCPlayControlEvents), typeof(_IHCPlayControlEvents_EventProvider))]
+    [TypeLibType(TypeLibTypeFlags.FHidden)]
+    [ComVisible(false)]
+    public interface _IHCPlayControlEvents_Event
+    {
+    }
+
+    /// <summary>
+    /// Where a marker's time lies against the recording, as the player's GetPosFromTime reports it
+    /// in plOffset; 0 means inside the recording. The player's own numbers are not in this
+    /// repository; a player stand-in returns these.
+    /// </summary>
+    public enum CalrafenMarkerOverlay
+    {
+        MarkerBefore = 1,
+        MarkerAfter = 2
+    }
+
+    internal sealed partial class _IHCPlayControlEvents_EventProvider
+    {
+        /// <summary>
+        /// The Finalize that Dispose invokes: unadvises every sink and releases the connection point.
+        /// </summary>
+        ~_IHCPlayControlEvents_EventProvider()
+        {
+            lock (this)
+            {
+                try
+                {
+                    if (this.m_ConnectionPoint != null)
+                    {
+                        foreach (_IHCPlayControlEvents_SinkHelper helper in this.m_aEventSinkHelpers)
+                        {
+                            this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                        }
+                        Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                        this.m_ConnectionPoint = null;
+                        this.m_aEventSinkHelpers = null;
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+    }
+}
