@@ -7,7 +7,7 @@ namespace NorvaLia
     /// <summary>
     /// Provides native methods returning system memory status.
     /// </summary>
-    internal class NativeMethods
+    public class NativeMethods
     {
         private NativeMethods () { }
 
@@ -16,7 +16,7 @@ namespace NorvaLia
         public struct MEMORYSTATUS
         {
             public uint dwLength;
-            public UIntPtr dwMemoryLoad;
+            public uint dwMemoryLoad;
             public UIntPtr dwTotalPhys;
             public UIntPtr dwAvailPhys;
             public UIntPtr dwTotalPageFile;
@@ -56,6 +56,44 @@ namespace NorvaLia
         [DllImport ("Kernel32.dll")]
         [return: MarshalAs (UnmanagedType.Bool)]
         public static extern bool GlobalMemoryStatusEx ([In, Out] ref MEMORYSTATUSEX lpBuffer);
+
+        [DllImport ("user32.dll", CharSet = CharSet.Unicode)]
+        static extern IntPtr FindWindow (string lpClassName, string lpWindowName);
+
+        /// <summary>
+        /// The top-level window of the class as an owner for Show, or null when there is none.
+        /// </summary>
+        public static System.Windows.Forms.IWin32Window FindWindow (string className)
+        {
+            IntPtr hWnd = FindWindow (className, null);
+            return hWnd == IntPtr.Zero ? null : new WindowHandle (hWnd);
+        }
+
+        class WindowHandle : System.Windows.Forms.IWin32Window
+        {
+            public WindowHandle (IntPtr hWnd) { Handle = hWnd; }
+            public IntPtr Handle { get; private set; }
+        }
+
+        [DllImport ("user32.dll")]
+        [return: MarshalAs (UnmanagedType.Bool)]
+        public static extern bool SetForegroundWindow (IntPtr hWnd);
+
+        [DllImport ("user32.dll", CharSet = CharSet.Unicode)]
+        public static extern IntPtr SendMessage (IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
+        [DllImport ("user32.dll")]
+        public static extern IntPtr GetParent (IntPtr hWnd);
+
+        [DllImport ("user32.dll")]
+        public static extern IntPtr GetOpenClipboardWindow ();
+
+        [DllImport ("user32.dll")]
+        public static extern uint GetWindowThreadProcessId (IntPtr hWnd, out int lpdwProcessId);
+
+        [DllImport ("user32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+        public static extern IntPtr CreateWindowEx (uint dwExStyle, string lpClassName, string lpWindowName, uint dwStyle,
+            int x, int y, int nWidth, int nHeight, IntPtr hWndParent, IntPtr hMenu, IntPtr hInstance, IntPtr lpParam);
 
     }
 

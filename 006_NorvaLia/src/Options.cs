@@ -624,14 +624,30 @@ namespace NorvaLia
             new OptionsItemDescr(OptionsValue.ovInsTimeWithBm, 'I', "InsTimeWithBm", 0, ""),
             new OptionsItemDescr(OptionsValue.ovInsDateTimeWithBm, 'I', "InsDataTimeWithBm", 0, ""),
             new OptionsItemDescr(OptionsValue.ovExpVideoBitRateType, 'I', "ExpVideoBitRateType", 0, ""),
-            new OptionsItemDescr(OptionsValue.ovExpVideoBitRatembpp, 'I', "ExpVideoBitRatembpp", 160, "") // 1.6 
+            new OptionsItemDescr(OptionsValue.ovExpVideoBitRatembpp, 'I', "ExpVideoBitRatembpp", 160, ""), // 1.6 
+            new OptionsItemDescr(OptionsValue.ShowConfiguratorFile, 'I', "ShowConfiguratorFile", 0, ""),
+            new OptionsItemDescr(OptionsValue.ShowConfiguratorTab, 'S', "ShowConfiguratorTab", 0, ""),
+            new OptionsItemDescr(OptionsValue.Log_PdfExp, 'I', "LogPdfExp", 0, ""),
+            new OptionsItemDescr(OptionsValue.DCRToolBarPositionMode, 'I', "ToolBarPositionMode", 0, "")
 		};
 
         public enum PdfExpType
         {
             PdfExpInternal,
             PdfExpAdobe,
-            PdfExpWord
+            PdfExpWord,
+            RTF = PdfExpInternal,
+            Adobe = PdfExpAdobe,
+            Word = PdfExpWord
+        }
+
+        /// <summary>
+        /// ovActionSorted: 0 keeps the actions sorted, 1 keeps the user's order.
+        /// </summary>
+        public enum SortingTypesActions
+        {
+            Alphabetical = 0,
+            Manual = 1
         }
     }
 

@@ -29,7 +29,7 @@ namespace NorvaLia
             position.Bottom + cell.PaddingTop,
             position.Left + cell.PaddingLeft + width,
             position.Bottom + cell.PaddingBottom + width),
-          PdfAnnotation.HIGHLIGHT_PUSH);
+          PdfAnnotation.HighlightPush);
       }
       else
       {
@@ -38,7 +38,7 @@ namespace NorvaLia
             position.Top - cell.PaddingTop - width,
             position.Right - cell.PaddingRight,
             position.Top - cell.PaddingTop),
-          PdfAnnotation.HIGHLIGHT_PUSH);
+          PdfAnnotation.HighlightPush);
       }
       // Runs on every layout of the cell, so a cell laid out more than once adds the annotation
       // again.

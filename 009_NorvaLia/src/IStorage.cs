@@ -86,4 +86,12 @@ namespace NorvaLia
         /// </summary>
         void Stat(out System.Runtime.InteropServices.ComTypes.STATSTG pstatstg, int grfStatFlag);
     }
+
+    /// <exclude/>
+    [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [Guid("0000000d-0000-0000-C000-000000000046")]
+    public interface IEnumSTATSTG
+    {
+    }
 }

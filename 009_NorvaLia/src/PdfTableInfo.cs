@@ -61,7 +61,7 @@ namespace NorvaLia
 
 		public void NextRow(RtfTableProps tableProps)
 		{
-			PdfPTable newTable = new PdfPTable(_currentRow.Count);
+			PdfPTable newTable = new PdfPTable(Math.Max(_currentRow.Count, 1));
 			List<float> widths = new List<float>();
 			float lastX = 0;
 
@@ -111,13 +111,13 @@ namespace NorvaLia
 
 				newTable.AddCell(_currentRow[i]);
 			}
-			newTable.SetWidths(widths.ToArray());
-
 			if (_currentRow.Count == 0)
 			{
 				// An empty row still needs one cell or the table would produce no row.
 				newTable.AddCell(newTable.DefaultCell);
 			}
+			else
+				newTable.SetWidths(widths.ToArray());
 
 			_currentRow.Clear();
 			_rows.Add(newTable);

@@ -12,9 +12,6 @@ using System.Text;
 
 namespace NorvaLia
 {   
-    public delegate bool Rtf2PdfProgressEvent(int state, double percent);
-    public delegate double Rtf2PdfButtonTimeEvent(string name, ulong fileTime, out int offset);
-
     /// <summary>
     /// The fixed GUID is the COM class identity that registered clients bind to.
     /// </summary>
@@ -279,7 +276,7 @@ namespace NorvaLia
 
                 button.FontSize = 0;
                 button.Layout = PushbuttonField.LAYOUT_ICON_ONLY;
-                button.Image = Image.GetInstance(Resources.PlayButton, Color.WHITE);
+                button.Image = PdfUtils.GetImage(Resources.PlayButton, System.Drawing.Color.White);
 
                 // Each pushbutton needs its own field name ("button0", "button1", ...). In a PDF
                 // form, fields with the same name are treated as one field.
@@ -346,7 +343,7 @@ namespace NorvaLia
                     new Rectangle(0, 0, buttonWidth, buttonWidth), "button" + _buttonNumber);
             button.FontSize = 0;
             button.Layout = PushbuttonField.LAYOUT_ICON_ONLY;
-            button.Image = Image.GetInstance(Resources.PlayButton, Color.WHITE);
+            button.Image = PdfUtils.GetImage(Resources.PlayButton, System.Drawing.Color.White);
 
             _buttonNumber++;
 

@@ -206,10 +206,10 @@ namespace NorvaLia
 			if(Striked)
 				style |= 8;
 
-			iTextSharp.text.Color color = iTextSharp.text.Color.BLACK;
+			iTextSharp.text.BaseColor color = iTextSharp.text.BaseColor.Black;
 
 			if(colors.Length > ForeColor && ForeColor != -1)
-				color = new iTextSharp.text.Color(colors[ForeColor]);
+				color = new iTextSharp.text.BaseColor(colors[ForeColor]);
 
 			RtfFontDef fontDef = new RtfFontDef();
 			fontDef.Name = "Helvetica";

@@ -103,7 +103,8 @@ namespace NorvaLia
 			}
 			catch(Exception)
 			{
-				return false;
+				// Falls through so the temp file is still deleted; Init returns false.
+				res = -1;
 			}
 
 			// Failing to delete the temp file is ignored so it cannot change the result.

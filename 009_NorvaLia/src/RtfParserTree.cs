@@ -55,6 +55,8 @@ namespace NorvaLia
 		static CultureInfo ciUser = CultureInfo.CurrentCulture;
 
 		int _buttonNumber = 0;
+		int _nodesDone = 0;
+		int _percentDone = 0;
 
 		Rtf2Pdf _creator;
 		PdfOutline _rootOutline;
@@ -87,13 +89,13 @@ namespace NorvaLia
 			GetMediaDuration();
 
 			RtfTableProps.Init();
-			FontFactory.RegisterDirectory(Path.Combine(Path.GetDirectoryName(Environment.SystemDirectory), "Fonts"));
+			// The fonts folder is %windir%\Fonts; where there is none (Mono on Linux) NORVALIA_FONTS names it.
+			FontFactory.RegisterDirectory(Environment.GetEnvironmentVariable("NORVALIA_FONTS") ?? Path.Combine(Path.GetDirectoryName(Environment.SystemDirectory), "Fonts"));
 
 			_pdfDoc = new Document();
 			FileStream fs = new FileStream(_pdfFN, FileMode.Create);
 			_pdfWriter = PdfWriter.GetInstance(_pdfDoc, fs);
 			_pdfWriter.PdfVersion = PdfWriter.VERSION_1_5;
-			_pdfWriter.progressEvent += new PdfWriterProgressEvent(creator.OnProgress);
 			_pdfWriter.PageEvent = this;
 				
 			_creator = creator;
@@ -127,6 +129,14 @@ namespace NorvaLia
 			foreach (RtfTreeNode node in nodeRoot.ChildNodes)
 			{
 				if (node == null) continue;
+				// The writer raises no progress event, so the walk of the document body reports
+				// state 1 and the percentage of its nodes done, at each whole percent.
+				if (nodeRoot == _rtfTree.RootNode.FirstChild)
+				{
+					int percent = 100 * ++_nodesDone / nodeRoot.ChildNodes.Count;
+					if (percent != _percentDone)
+						_creator.OnProgress(1, _percentDone = percent);
+				}
 
 				switch (node.NodeType)
 				{
@@ -378,7 +388,7 @@ namespace NorvaLia
 				_buttonNumber++;
 
 				// Ecrit le bouton
-				Image imgButton = Image.GetInstance(global::NorvaLia.Properties.Resources.PlayButton, iTextSharp.text.Color.WHITE);
+				Image imgButton = PdfUtils.GetImage(global::NorvaLia.Properties.Resources.PlayButton, Color.White);
 				imgButton.ScaleToFit(12, 12);
 				Chunk cButton = new Chunk(imgButton, 0, 0, true);
 
@@ -414,7 +424,7 @@ namespace NorvaLia
 			}
 
 			// Parsing du CALRAFENPlayCtrlCtrl object
-			if (string.Compare(strObjClass, @"CGRPLAYCTRL.CALRAFENPlayCtrlCtrl.1", true) == 0)
+			if (string.Compare(strObjClass, @"CALRAFENPlayCtrl.CALRAFENPlayCtrlCtrl.1", true) == 0)
 			{
 				RtfObjData objData = new RtfObjData(objNode.GetByteData());
 				string name = objData.Name;
@@ -422,11 +432,11 @@ namespace NorvaLia
 
 				int type;
 				double dbDuration = _creator.OnButtonTime(name, objData.FileTime, out type);
-				DateTime dt = DateTime.FromFileTimeUtc(objData.FileTime);
+				DateTime dt = DateTime.FromFileTimeUtc((long)objData.FileTime);
 				string strTooltip = string.Format(global::NorvaLia.Properties.Resources.PDFBookmarkTooltip, name, dt.ToString(ciUser));
 
 				// Ecrit le bouton
-				Image img = Image.GetInstance(global::NorvaLia.Properties.Resources.PlayButton, iTextSharp.text.Color.GREEN);
+				Image img = PdfUtils.GetImage(global::NorvaLia.Properties.Resources.PlayButton, Color.Green);
 				img.ScaleToFit(12, 12);
 				Chunk cButton = new Chunk(img, 0, 0, true);
 				cButton.SetGenericTag(_genericTypeBookmark + type.ToString() + _genericDelim + dbDuration.ToString() + _genericDelim + strTooltip);
@@ -478,7 +488,7 @@ namespace NorvaLia
 			System.Drawing.Font fnt = new System.Drawing.Font("Arial", fontSize);
 			g.DrawString("Lost Object", fnt, new SolidBrush(Color.Black), new RectangleF(0, 0, width * 3, height * 3), format);
 
-			Image img2 = Image.GetInstance(bmp, ImageFormat.Bmp);
+			Image img2 = PdfUtils.GetImage(bmp, Color.White);
 			img2.BorderWidth = 1;
 			// A border value of 15 sets all four sides: top, bottom, left and right.
 			img2.Border = 15;
@@ -1065,7 +1075,7 @@ namespace NorvaLia
                 // down by half its height. Because this changes the passed rectangle, rect is
                 // modified as well.
                 rect2.Bottom -= rect2.Height / 2;
-                PdfAnnotation link = PdfAnnotation.CreateLink(writer, rect2, PdfName.HIGHLIGHT, pdfAction);
+                PdfAnnotation link = PdfAnnotation.CreateLink(writer, rect2, PdfName.Highlight, pdfAction);
                 link.BorderStyle = new PdfBorderDictionary(0, PdfBorderDictionary.STYLE_SOLID);
                 writer.AddAnnotation(link);
             }
