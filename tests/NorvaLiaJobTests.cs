@@ -15,11 +15,13 @@ namespace NorvaLiaTests
     sealed class RegRestore : IDisposable
     {
         readonly RegistryKey _root; readonly string _key; readonly string[] _names; readonly object[] _vals; readonly RegistryValueKind[] _kinds;
+        readonly bool _existed;
 
         public RegRestore(RegistryKey root, string key, params string[] names)
         {
             _root = root; _key = key; _names = names;
             _vals = new object[names.Length]; _kinds = new RegistryValueKind[names.Length];
+            _existed = root.OpenSubKey(key) != null;
             using (var k = root.CreateSubKey(key))
                 for (int i = 0; i < names.Length; i++)
                     if ((_vals[i] = k.GetValue(names[i])) != null)
@@ -37,6 +39,8 @@ namespace NorvaLiaTests
                 for (int i = 0; i < _names.Length; i++)
                     if (_vals[i] == null) k.DeleteValue(_names[i], false);
                     else k.SetValue(_names[i], _vals[i], _kinds[i]);
+            if (!_existed)
+                _root.DeleteSubKeyTree(_key, false);
         }
     }
 
@@ -142,7 +146,7 @@ namespace NorvaLiaTests
             Assert.Equal(groups.SaveToString(true), groups2.SaveToString(true));
             Assert.Equal(actions.SaveToString(), actions2.SaveToString());
             Assert.True(actions2.SaveToFile(file));
-            actions2.LoadFromFile(file);
+            Assert.True(actions2.LoadFromFile(file));
             Assert.Equal(4, actions2.Count);
             File.Delete(file);
         }

@@ -160,6 +160,11 @@ namespace Configurator
                     break;
                 }
             }
+            // The lists turn the stored codec indexes (-1 is the default codec) into the shown
+            // selection, so the shown codecs and format are the baseline for IsDirty.
+            _lastAudio.StreamCodecIndex = _mediaManager.Audio.StreamCodecIndex;
+            _lastAudio.StreamFormatIndex = _mediaManager.Audio.StreamFormatIndex;
+            _lastVideo.StreamCodecIndex = _mediaManager.Video.StreamCodecIndex;
             // Setting Checked to its current value raises no CheckedChanged, so the enabled states
             // and stored modes are applied here directly. Both handlers ignore their arguments.
             radioButtAbsBitrate_CheckedChanged(null,null);
@@ -250,7 +255,7 @@ namespace Configurator
                 (NorvaLia.Options.m_intOpts[NorvaLia.OptionsValue.opt_simple_keeporiginal] == 0) ? (0) : (1);
             // A stored type of 0 is treated as absolute.
             if (_mediaManager.Video.StreamBitrType == 0)
-                _mediaManager.Video.StreamBitrType = 1;
+                _lastVideo.StreamBitrType = _mediaManager.Video.StreamBitrType = 1;
         }
  
         public void SaveToRegistry()

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using NorvaLia.EZ_Std;
+using static NorvaLia.EZ_Std;
 using NorvaLia;
 using CALRAFEN = NorvaLia.CALRAFEN;
 using System.Text;

@@ -1,7 +1,7 @@
 using Configurator.Properties;
 
 using NorvaLia;
-using NorvaLia.EZ_Std;
+using static NorvaLia.EZ_Std;
 
 using System;
 using System.ComponentModel;

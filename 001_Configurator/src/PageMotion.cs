@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Drawing;
 using NorvaLia;
-using NorvaLia.EZ_Std;
+using static NorvaLia.EZ_Std;
 using Configurator.Properties;
 using Action = NorvaLia.Action;
 

@@ -78,7 +78,13 @@ namespace NorvaLia.CALRAFEN
             string sClass = (string)EZ_Std.RegKey.GetVal(Microsoft.Win32.Registry.ClassesRoot, sKey, "Class", null);
             string sCodeBase = (string)EZ_Std.RegKey.GetVal(Microsoft.Win32.Registry.ClassesRoot, sKey, "CodeBase", null);
             if (sClass == null || sCodeBase == null)
+            {
+                // Registered nowhere, the class fails as CoCreateInstance does.
+                using (var key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(@"CLSID\{" + clsid.ToString().ToUpperInvariant() + "}"))
+                    if (key == null)
+                        throw new System.Runtime.InteropServices.COMException("Class not registered", unchecked((int)0x80040154));
                 return newObject();
+            }
             return (T)System.Reflection.Assembly.LoadFrom(sCodeBase).CreateInstance(sClass);
         }
     }

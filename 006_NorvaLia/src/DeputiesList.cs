@@ -855,7 +855,7 @@ namespace NorvaLia
 				// A new document is cleared and rebuilt with a declaration and an empty Root
 				// before actions are added.
 				xml.RemoveAll();
-				xml.AppendChild(xml.CreateProcessingInstruction("xml", ""));
+				xml.AppendChild(xml.CreateProcessingInstruction("xml", "version=\"1.0\""));
 				xml.AppendChild(xml.CreateElement("Root"));
 			}
 			else

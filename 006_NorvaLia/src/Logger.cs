@@ -329,7 +329,7 @@ namespace NorvaLia
                 {
                     string sDir;
                     using (RegistryKey r = RegistryKey.OpenBaseKey (RegistryHive.LocalMachine, RegistryView.Registry32))
-                        sDir = NoExceptions.GetRegistryString (r, "Software\\NorvaLia\\CALRAFEN", "Path", string.Empty);
+                        sDir = NoExceptions.GetRegistryString (r, "Software\\NorvaLia\\CALRAFEN", "path", string.Empty);
                     DirectoryInfo di = new DirectoryInfo (sDir);
                     sbReturning.AppendFormat ("Inst dir: [{0}]", di.FullName);
                     sbReturning.AppendLine ();

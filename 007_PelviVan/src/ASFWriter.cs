@@ -39,7 +39,7 @@ namespace PelviVan
 
             try
             {
-                m_asfWriter = new BraleNex.BraleNexClass();
+                m_asfWriter = NorvaLia.CALRAFEN.ComServer.Create<BraleNex.BraleNex>(typeof(BraleNex.BraleNexClass).GUID, () => new BraleNex.BraleNexClass());
             }
             catch (Exception e)
             {

@@ -9,6 +9,8 @@ using Microsoft.Office2007.Core;
 using System.Threading;
 using NorvaLia;
 using Microsoft.Win32;
+using Word = Microsoft.Office.Interop.Word;
+using Office = Microsoft.Office.Core;
 namespace PelviVan
 {
 	/// <summary>

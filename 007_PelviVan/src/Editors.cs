@@ -110,6 +110,7 @@ namespace PelviVan
                 _formMotion = new MotionForm();
                 _formMotion.Time = timeLocal;
 				_formMotion.CloseEvent += new FormClose(_editors_OnMotionClose);
+				_formMotion.SaveDataEvent += new MotionSaveData(_editors_OnMotionSave);
 				_formMotion.ShowItWithXML(xml, group, xmlMaster);
 			}
             Logger.OutputString("Editors.ShowMotionWithXML ended");
@@ -154,7 +155,9 @@ namespace PelviVan
         /// </summary>
         static void _editors_OnVoteClose(string bsResult, bool bIsOk, UInt64 timeLocal)
         {
-            NativeMethods.SetForegroundWindow(Utils.FindWordWindow().Handle);
+            // Word's window may not be found (no Word window of this process on Linux).
+            IWin32Window word = Utils.FindWordWindow();
+            if (word != null) NativeMethods.SetForegroundWindow(word.Handle);
             if (Globals.ThisAddIn.ActiveDocProtected)
             {
                 return;
@@ -169,13 +172,19 @@ namespace PelviVan
             }
             Logger.OutputString("_editors_OnVoteClose.Done.");
         }
+        static void _editors_OnMotionSave(string mover, string seconder)
+        {
+            Globals.ThisAddIn.MotionSaveData(mover, seconder);
+        }
         static void _editors_OnRollCallSave(string bsXML, string bsGroup, string bsXMLMaster)
         {
             Globals.ThisAddIn.RollCallSaveData(bsXML, bsGroup, bsXMLMaster);
         }
         static void _editors_OnRollCallClose(string bsResult, bool bIsOk, UInt64 timeLocal)
         {
-            NativeMethods.SetForegroundWindow(Utils.FindWordWindow().Handle);
+            // Word's window may not be found (no Word window of this process on Linux).
+            IWin32Window word = Utils.FindWordWindow();
+            if (word != null) NativeMethods.SetForegroundWindow(word.Handle);
             if (Globals.ThisAddIn.ActiveDocProtected)
             {
                 return;

@@ -117,7 +117,7 @@ namespace PelviVan
                 RestoreStateAfterExportHtml(word, true);
 
                 if (form._params.Cancelled)
-                    Utils.ShowMessageBox(MessageBoxIcon.Warning, Resources.PDFErrorAborted);
+                    Utils.ShowMessageBox(MessageBoxIcon.Warning, Resources.HTMLErrorAborted);
                 else if (!form._params.NoMessages)
                     Utils.ShowMessageBox(MessageBoxIcon.Error, Resources.HTMLErrorExporting, form._params.Error);
                 return;
@@ -252,7 +252,7 @@ namespace PelviVan
             var strBaseName = Path.GetFileNameWithoutExtension(m_HtmlExpOutHtmlFile);
             var s = Path.Combine(strPath, strBaseName);
 
-            Options.DeleteFileIfNoSaveTmpMode(s + "_temp.HTML");
+            Options.DeleteFileIfNoSaveTmpMode(EZ_Std.AddSuffixToFileName(m_HtmlExpOutHtmlFile, "_temp"));
             if (bWasErr)
             {
                 Options.DeleteFileIfNoSaveTmpMode(m_HtmlExpOutHtmlFile);

@@ -6,6 +6,8 @@ using System.IO;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using PelviVan.Properties;
+using Word = Microsoft.Office.Interop.Word;
+using Office = Microsoft.Office.Core;
 
 namespace PelviVan
 {

@@ -1,6 +1,6 @@
 using System;
 
-using Word;
+using Microsoft.Office.Interop.Word;
 using NorvaLia;
 namespace PelviVan
 {

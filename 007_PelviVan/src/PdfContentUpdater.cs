@@ -199,8 +199,9 @@ namespace PelviVan
 			float width = rectangle.Width;
 			float height = rectangle.Height;
 			Document pdfDoc = new Document(_reader.GetPageSizeWithRotation(1));
-			PdfCopy pdfCopy = new PdfCopy(pdfDoc, new FileStream(outfn, FileMode.Create));
-			pdfCopy.progressEvent += _progressEvent;
+			// No iTextSharp build has the writer's progress event: the output stream reports the share
+			// written of the pages and the embedded movie instead.
+			PdfCopy pdfCopy = new PdfCopy(pdfDoc, new ProgressStream(outfn, _reader.FileLength + (_IsEmbedded ? new FileInfo(mediaFile).Length : 0), _progressEvent));
 			pdfDoc.Open();
 			try
 			{
@@ -283,6 +284,7 @@ namespace PelviVan
 					bmInfo.offset    = control.Value.offset;
 					bmInfo.seconds   = control.Value.seconds;
 					bmInfo.name      = control.Value.name;
+					bmInfo.page      = control.Key.page - 1; // pageNum counts from 0
 					bmInfo.index     = bmIndex++;
 					allBm.Add( bmInfo, control.Value.name);
 				}
@@ -307,7 +309,7 @@ namespace PelviVan
 			newField.FontSize = 0f;
 			newField.Rotation = rotation;
 			newField.Layout = PushbuttonField.LAYOUT_ICON_ONLY;
-			newField.Image = iTextSharp.text.Image.GetInstance( Resources.PlayButton, iTextSharp.text.Color.WHITE);
+			newField.Image = iTextSharp.text.Image.GetInstance( Resources.PlayButton);
             PdfFormField field = newField.Field;
 			field.UserName = tooltip;
 			// Time 0 and offset 0 mean the button plays from the start.
@@ -320,7 +322,7 @@ namespace PelviVan
 			newField.FontSize = 0f;
 			newField.Rotation = rotation;
 			newField.Layout = PushbuttonField.LAYOUT_ICON_ONLY;
-			newField.Image = iTextSharp.text.Image.GetInstance(Resources.PlayButton, iTextSharp.text.Color.WHITE);
+			newField.Image = iTextSharp.text.Image.GetInstance(Resources.PlayButton);
             PdfFormField field = newField.Field;
 			field.UserName = shape.tooltip;
 			field.Action = PdfAction.JavaScript( CreateJavaScript(shape.seconds, PdfContentUpdater.playerWidth, _UseVideo ? PdfContentUpdater.playerHeightVideo : PdfContentUpdater.playerHeightAudio, shape.offset, -1), writer);
@@ -345,7 +347,8 @@ namespace PelviVan
 			
 			if ( _IsEmbedded == true)
 			{
-				fs = PdfFileSpecification.FileEmbedded(pdfWriter, fileName, "movie", null);
+				// As on the internal path, the name carries the extension the player needs to start the codec.
+				fs = PdfFileSpecification.FileEmbedded(pdfWriter, fileName, _UseVideo ? "movie.wmv" : "movie.wma", null);
 			}
 			else
 			{
@@ -423,15 +426,16 @@ namespace PelviVan
             _logPdf.LogPdfObject( dictCatalog, "PDF Catalog: ", "", 3);
 			NorvaLia.LogPDF.CommentsAboutPdf();
 
-			PdfDictionary dictCatlRoot = dictCatalog.GetAsDict(PdfName.STRUCTTREEROOT);
+			PdfDictionary dictCatlRoot = dictCatalog.GetAsDict(PdfName.Structtreeroot);
 			LogFunc( "");
 			_logPdf.LogPdfObject( dictCatlRoot, "PDF Catalog/StructTreeRoot: ", "", 3);
 			NorvaLia.LogPDF.CommentsAboutPdf();
 		           
-			PdfDictionary dictParentTree = dictCatlRoot.GetAsDict(PdfName.PARENTTREE);
+			PdfDictionary dictParentTree = dictCatlRoot.GetAsDict(PdfName.Parenttree);
 			LogFunc( "");
 			_logPdf.LogPdfObject( dictParentTree, "PDF Catalog/StructTreeRoot/ParentTree: ", "", 3);
-			Hashtable dictPT = PdfNumberTree.ReadTree( dictParentTree);
+			// Copied into a Hashtable: its int keys enumerate in descending order, as the count-down of pages below expects.
+			Hashtable dictPT = new Hashtable((IDictionary)PdfNumberTree.ReadTree( dictParentTree));
 			IDictionaryEnumerator itPT = dictPT.GetEnumerator();
 			// Pages are counted down from NumberOfPages as non-null entries are read, so this
 			// assumes the number tree enumerates entries in reverse page order with one array per
@@ -450,9 +454,9 @@ namespace PelviVan
 						PdfDictionary dictPTKid = PdfReader.GetPdfObject(aPT.GetAsIndirectObject( jj)) as PdfDictionary;
 						if( null != dictPTKid)
 						{
-							if( dictPTKid.Contains(PdfName.ALT))
+							if( dictPTKid.Contains(PdfName.Alt))
 							{
-								string sGuid = dictPTKid.GetAsString(PdfName.ALT).ToUnicodeString();
+								string sGuid = dictPTKid.GetAsString(PdfName.Alt).ToUnicodeString();
 								if( sGuid.StartsWith( GuidInPdf))
 								{
 									int iBm;
@@ -502,9 +506,9 @@ namespace PelviVan
 		{
 			Reset();
 
-			PRTokeniser parser = new PRTokeniser(content);
+			PrTokeniser parser = new PrTokeniser(content);
 			PdfContentParser ps = new PdfContentParser(parser);
-			ArrayList operands = new ArrayList();
+			List<PdfObject> operands = new List<PdfObject>();
 			ByteBuffer bb = new ByteBuffer();
 			int iPrevFilePointer = parser.FilePointer;
 			_iCmndInPage = 0;
@@ -548,7 +552,7 @@ namespace PelviVan
 			return bb.ToByteArray();
 		}
 
-		public void ProcessCommand(PdfLiteral command, ArrayList ops)
+		public void ProcessCommand(PdfLiteral command, IList<PdfObject> ops)
 		{
 			string str = command.ToString();
 			if(!_commands.ContainsKey(str))
@@ -562,7 +566,7 @@ namespace PelviVan
 		/// _applyQ counts q/Q nesting only while skipping; it is expected to be zero again when a
 		/// new marked section starts.
 		/// </summary>
-		public void PushGraphicState(ArrayList ops)
+		public void PushGraphicState(IList<PdfObject> ops)
 		{ 
 			_gsStack.Push(new GraphicState(TopGS));
 			if( _skipMode)
@@ -571,7 +575,7 @@ namespace PelviVan
 			}
 		}
 
-		public void PopGraphicState(ArrayList ops)
+		public void PopGraphicState(IList<PdfObject> ops)
 		{
 			_gsStack.Pop();
 			if( _skipMode)
@@ -580,7 +584,7 @@ namespace PelviVan
 			}
 		}
 
-		public void ModifyCurrentTransformationMatrix(ArrayList ops)
+		public void ModifyCurrentTransformationMatrix(IList<PdfObject> ops)
 		{
 			float a = ((PdfNumber)ops[0]).FloatValue;
 			float b = ((PdfNumber)ops[1]).FloatValue;
@@ -593,7 +597,7 @@ namespace PelviVan
 			TopGS.ctm.Multiply(m, MatrixOrder.Append);
 		}
 
-		public void ProcessGraphicsStateResource(ArrayList ops)
+		public void ProcessGraphicsStateResource(IList<PdfObject> ops)
 		{ }
 
 		/// <summary>
@@ -601,9 +605,9 @@ namespace PelviVan
 		/// becomes current, is marked found, and later "re" and "Do" operators supply its
 		/// rectangle.
 		/// </summary>
-		public void BeginMarkedContent(ArrayList ops)
+		public void BeginMarkedContent(IList<PdfObject> ops)
 		{
-			PdfNumber id = ((PdfDictionary) ops[1]).GetAsNumber( PdfName.MCID);
+			PdfNumber id = ((PdfDictionary) ops[1]).GetAsNumber( PdfName.Mcid);
 			_sAddInfoForLog += " MCID=" + NorvaLia.EZ_Std.ObjForPrint( id);
 			if( null != id)
 			{
@@ -624,7 +628,7 @@ namespace PelviVan
 		/// Leaving a skipped section hands over to _skipOnlyCurr so the EMC itself is logged and
 		/// the one-shot reset of _applyQ happens.
 		/// </summary>
-		public void EndMarkedContent(ArrayList ops)
+		public void EndMarkedContent(IList<PdfObject> ops)
 		{
 			_currentShape = null;
 			if( _skipMode)
@@ -638,7 +642,7 @@ namespace PelviVan
 		/// Only rectangles inside a matched marker matter; the rectangle's two corners go through
 		/// the current matrix into page space.
 		/// </summary>
-		public void AddRectangle(ArrayList ops)
+		public void AddRectangle(IList<PdfObject> ops)
 		{
 			if( _currentShape == null)
 			{
@@ -661,7 +665,7 @@ namespace PelviVan
 		}
 
 		// https://www.adobe.com/content/dam/Adobe/en/devnet/acrobat/pdfs/pdf_reference_1-7.pdf - p. 342
-		public void PaintXObject(ArrayList ops)
+		public void PaintXObject(IList<PdfObject> ops)
 		{
 			PdfName name = ops[ 0] as PdfName;
 			NorvaLia.EZ_Std.Assert( null != name);
@@ -670,18 +674,18 @@ namespace PelviVan
 			this._sAddInfoForLog += " Name=" + sName + 
 				( _asOurXObjNames.ContainsKey( sName) ? " (Our)" : " (Unkn)");
 
-			PdfDictionary dictPageRes = _pageDict.GetAsDict( PdfName.RESOURCES);
+			PdfDictionary dictPageRes = _pageDict.GetAsDict( PdfName.Resources);
 			NorvaLia.EZ_Std.Assert( null != dictPageRes);
-			PdfDictionary dictPageResXObj = dictPageRes.GetAsDict( PdfName.XOBJECT);
+			PdfDictionary dictPageResXObj = dictPageRes.GetAsDict( PdfName.Xobject);
 			NorvaLia.EZ_Std.Assert( null != dictPageResXObj);
 			PdfStream aXObj = dictPageResXObj.GetAsStream( name);
 			NorvaLia.EZ_Std.Assert( null != aXObj);
 			PdfName nameType = aXObj.GetAsName( PdfName.TYPE);
-			NorvaLia.EZ_Std.Assert( null == nameType || nameType.Equals( PdfName.XOBJECT)); // optional
-			PdfName nameSubtype = aXObj.GetAsName( PdfName.SUBTYPE);
+			NorvaLia.EZ_Std.Assert( null == nameType || nameType.Equals( PdfName.Xobject)); // optional
+			PdfName nameSubtype = aXObj.GetAsName( PdfName.Subtype);
 			NorvaLia.EZ_Std.Assert( null != nameSubtype);
 			this._sAddInfoForLog += " Subtype=" + nameSubtype.ToString();
-			if( !nameSubtype.Equals( PdfName.FORM))
+			if( !nameSubtype.Equals( PdfName.Form))
 			{
 				return; // Нас интересут только Form. (Еще есть Image).
 			}
@@ -723,7 +727,7 @@ namespace PelviVan
 			++_iBmNumb;
 
 			// https://www.adobe.com/content/dam/Adobe/en/devnet/acrobat/pdfs/pdf_reference_1-7.pdf - p 406
-			PdfArray aBBox = aXObj.GetAsArray(PdfName.BBOX);
+			PdfArray aBBox = aXObj.GetAsArray(PdfName.Bbox);
 			NorvaLia.EZ_Std.Assert( null != aBBox && aBBox.Size == 4);
 
 			float dLowerLeftX = aBBox.GetAsNumber(0).FloatValue;
@@ -738,7 +742,7 @@ namespace PelviVan
 
 			// The form's own Matrix is applied before the CTM because it maps form space into user
 			// space first.
-			PdfArray aMatrix = aXObj.GetAsArray(PdfName.MATRIX);
+			PdfArray aMatrix = aXObj.GetAsArray(PdfName.Matrix);
 			NorvaLia.EZ_Std.Assert( null == aMatrix || aMatrix.Size == 6);
 			if ( null != aMatrix)
 			{
@@ -773,6 +777,32 @@ namespace PelviVan
 			ctm = gs.ctm.Clone();
 		}
 	} 
+
+	/// <summary>
+	/// The output file, raising the progress event with the percent written of the expected size.
+	/// </summary>
+	internal class ProgressStream : FileStream
+	{
+		readonly double _expected;
+		readonly PdfWriterProgressEvent _progress;
+		long _written;
+		int _percent = -1;
+
+		internal ProgressStream(string path, double expected, PdfWriterProgressEvent progress) : base(path, FileMode.Create)
+		{
+			_expected = expected;
+			_progress = progress;
+		}
+
+		public override void Write(byte[] array, int offset, int count)
+		{
+			base.Write(array, offset, count);
+			_written += count;
+			int percent = (int)Math.Min(100, 100 * _written / _expected);
+			if (percent != _percent && _progress != null)
+				_progress(0, _percent = percent);
+		}
+	}
 
 	internal class PdfInlineShape
 	{ 

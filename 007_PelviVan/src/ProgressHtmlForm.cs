@@ -150,6 +150,19 @@ namespace PelviVan
             File.Delete(_params.OutHtmlTmp);
             File.Move(_params.OutHtmlMain, _params.OutHtmlTmp);
         }
+        /// <summary>
+        /// Converts the recording open in the player to the WMV, or to the MP4 beside it; the
+        /// progress bar follows. False when it failed or was cancelled.
+        /// </summary>
+        private bool ConvertMediaFile(Player.ConvType type)
+        {
+            string dest = type == Player.ConvType.ConvToWM ? _params.OutWmv : Path.ChangeExtension(_params.OutWmv, "mp4");
+            Logger.OutputString("Convert media to [{0}]", dest);
+            if (_params.player.Convert(type, dest, new DcrConvParams(_params.player), backgroundWorker.ReportProgress) && !_params.Cancelled)
+                return true;
+            _params.Error = String.Format(Resources.HTMLErrorConvert, dest);
+            return false;
+        }
         private void SetMarkers(IEnumerable<DCRTimes> timeList)
         {
             Logger.OutputString("Set markers");

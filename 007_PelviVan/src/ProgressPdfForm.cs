@@ -195,6 +195,21 @@ namespace PelviVan
             return false;
         }
 
+        /// <summary>
+        /// Converts the recording to the WMV beside the PDF (where Rtf2Pdf and the cleanup look for
+        /// it, also when the PDF links the video elsewhere) and notes whether it holds video.
+        /// </summary>
+        private bool ConvertMediaFile()
+        {
+            string wmv = System.IO.Path.ChangeExtension(_params.OutPdf, "WMV");
+            var conv = new DcrConvParams(_params.player);
+            _UseVideoInMedia = conv.bConvVideo;
+            if (_params.player.Convert(Player.ConvType.ConvToWM, wmv, conv, backgroundWorker.ReportProgress))
+                return true;
+            _params.Error = String.Format(Resources.PDFErrorConvert, wmv);
+            return false;
+        }
+
         private double rtf2pdf_ButtonTime(string name, ulong fileTime, out int offset)
         {
             return GetButtonTime(fileTime, out offset, out name);

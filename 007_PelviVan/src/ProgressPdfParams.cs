@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Word = Microsoft.Office.Interop.Word;
 
 namespace PelviVan
 {

@@ -12,6 +12,52 @@ namespace PelviVan {
     internal static readonly bool IsInstalled = NorvaLia.Options.IsRecorderInstalled();
     CALRAFENRecorder m_recorder;
 
+    private static readonly Guid RecorderClsid = new Guid("75B7127D-D31D-4B3D-9098-DA0826A4730C");
+
+    /// <summary>
+    /// Creates the recorder's COM object and attaches the seven event handlers; false when the
+    /// recorder can't be created.
+    /// </summary>
+    internal bool Create() {
+      if (m_recorder != null) return true;
+      try {
+        m_recorder = NorvaLia.CALRAFEN.ComServer.Create<CALRAFENRecorder>(RecorderClsid, () => new CALRAFENRecorderClass());
+        m_recorder.OnStateChanged += _recorder_OnStateChanged;
+        m_recorder.OnPlayVisibleChanged += _recorder_OnPlayVisibleChanged;
+        m_recorder.OnPlayStateChanged += _recorder_OnPlayStateChanged;
+        m_recorder.OnFileOpen += _recorder_OnFileOpen;
+        m_recorder.OnFileNew += _recorder_OnFileNew;
+        m_recorder.OnFileClose += _recorder_OnFileClose;
+        m_recorder.OnError += _recorder_OnError;
+      }
+      catch (Exception e) {
+        NorvaLia.Logger.OutputExceptionPnt(e, "R4KX8WQ2ZJ6NVT3H");
+        m_recorder = null;
+      }
+      return m_recorder != null;
+    }
+
+    /// <summary>
+    /// Detaches the handlers and releases the recorder.
+    /// </summary>
+    internal void Done() {
+      if (m_recorder == null) return;
+      try {
+        m_recorder.OnStateChanged -= _recorder_OnStateChanged;
+        m_recorder.OnPlayVisibleChanged -= _recorder_OnPlayVisibleChanged;
+        m_recorder.OnPlayStateChanged -= _recorder_OnPlayStateChanged;
+        m_recorder.OnFileOpen -= _recorder_OnFileOpen;
+        m_recorder.OnFileNew -= _recorder_OnFileNew;
+        m_recorder.OnFileClose -= _recorder_OnFileClose;
+        m_recorder.OnError -= _recorder_OnError;
+        System.Runtime.InteropServices.Marshal.ReleaseComObject(m_recorder);
+      }
+      catch (Exception e) {
+        NorvaLia.Logger.OutputExceptionPnt(e, "V7MC3HP9TXK2LQ5D");
+      }
+      m_recorder = null;
+    }
+
     // event handler for recorder's OnStateChanged event
     private static void _recorder_OnStateChanged(int Status) {
       // Events can arrive while the add-in is being torn down, so they are dropped once finalizing

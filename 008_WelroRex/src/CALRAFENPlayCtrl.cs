@@ -6,8 +6,9 @@ namespace WelroRex
 {
     /// <summary>
     /// The in-document play control's default interface: its label and its time stamp, a Windows
-    /// FILETIME (100 ns ticks since 1601 UTC). The control's real IID and DispIds are not in this
-    /// repository: the Guid below is a placeholder, and no DispIds are given.
+    /// FILETIME (100 ns ticks since 1601 UTC), both given by the add-in to a new control. The
+    /// control's real IID and DispIds are not in this repository: the Guid below is a placeholder,
+    /// and no DispIds are given.
     /// </summary>
     [ComImport]
     [Guid("4A74238C-D8C8-459B-A483-11EBC6A63C72")]
@@ -15,9 +16,9 @@ namespace WelroRex
     [TypeLibType(TypeLibTypeFlags.FDispatchable)]
     public interface IHCPlayControl
     {
-        string Name { [return: MarshalAs(UnmanagedType.BStr)] get; }
+        string Name { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
 
-        ulong Time { get; }
+        ulong Time { get; set; }
     }
 
     /// <summary>
@@ -38,20 +39,23 @@ namespace WelroRex
     [ComImport]
     public class CALRAFENPlayCtrlClass : IHCPlayControl, CALRAFENPlayCtrl, _IHCPlayControlEvents_Event
     {
-        public virtual extern string Name { [MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; }
+        public virtual extern string Name { [MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall)] [param: MarshalAs(UnmanagedType.BStr)] set; }
 
-        public virtual extern ulong Time { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+        public virtual extern ulong Time { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+
+        [method: MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        public virtual extern event _IHCPlayControlEvents_OnNotifyEventHandler OnNotify;
     }
 
     /// <summary>
-    /// No event members: the provider is written with add_/remove_ methods, which cannot implement
-    /// a C# event, and nothing subscribes to OnNotify.
+    /// The control's notifications: the add-in learns of a click (ncClick) through OnNotify.
     /// </summary>
     [ComEventInterface(typeof(_IHCPlayControlEvents), typeof(_IHCPlayControlEvents_EventProvider))]
     [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public interface _IHCPlayControlEvents_Event
     {
+        event _IHCPlayControlEvents_OnNotifyEventHandler OnNotify;
     }
 
     /// <summary>
@@ -67,6 +71,15 @@ namespace WelroRex
 
     internal sealed partial class _IHCPlayControlEvents_EventProvider
     {
+        /// <summary>
+        /// The event of _IHCPlayControlEvents_Event, on the provider's add_/remove_ methods.
+        /// </summary>
+        event _IHCPlayControlEvents_OnNotifyEventHandler _IHCPlayControlEvents_Event.OnNotify
+        {
+            add { add_OnNotify(value); }
+            remove { remove_OnNotify(value); }
+        }
+
         /// <summary>
         /// The Finalize that Dispose invokes: unadvises every sink and releases the connection point.
         /// </summary>

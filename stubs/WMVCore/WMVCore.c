@@ -13,3 +13,4 @@ int WMCreateSyncReader(void *pUnkCert, unsigned int dwRights, void **ppSyncReade
         *ppSyncReader = 0;
     return REGDB_E_CLASSNOTREG;
 }
+#include "ProfileManager.h"

@@ -5,6 +5,7 @@
  * exist here. Strings arrive as UTF-16 (CharSet.Unicode), as the W entry points get them.
  * Build: gcc -shared -fPIC -O2 -o bin/libuser32.so stubs/user32/user32.c -lpthread
  */
+#include <errno.h>
 #include <stdint.h>
 #include <stddef.h>
 #include <unistd.h>
@@ -40,9 +41,6 @@ static int wsame(const WCHAR *a, const WCHAR *b)
     }
 }
 
-/* Marshal.GetLastWin32Error reads errno under Mono. */
-#include <errno.h>
-
 intptr_t CreateWindowExW(uint32_t exStyle, const WCHAR *cls, const WCHAR *name, uint32_t style, int x, int y,
                          int w, int h, intptr_t parent, intptr_t menu, intptr_t inst, intptr_t param)
 {
@@ -55,7 +53,7 @@ intptr_t CreateWindowExW(uint32_t exStyle, const WCHAR *cls, const WCHAR *name, 
         wnds[count].tid = (int)syscall(SYS_gettid);
         hwnd = 0x10001 + count++;
     } else
-        errno = ERROR_NOT_ENOUGH_MEMORY;
+        errno = ERROR_NOT_ENOUGH_MEMORY; /* Marshal.GetLastWin32Error reads errno under Mono */
     pthread_mutex_unlock(&lock);
     return hwnd;
 }

@@ -61,6 +61,27 @@ namespace NorvaLia.AutomatizationForms
         {
             DeputiesList list = new DeputiesList();
             list.LoadFromFile(fileName);
+            LoadData(list);
+        }
+
+        /// <summary>
+        /// The roster saved with a roll call (xmlMaster), its group replaced by the one saved with
+        /// its statuses (xml).
+        /// </summary>
+        public void LoadDataFromString(string xml, string xmlMaster)
+        {
+            DeputiesList list = new DeputiesList();
+            list.LoadFromString(xmlMaster);
+            DeputiesGroup group = new DeputiesGroup();
+            group.LoadFromString(xml);
+            int index = list.FindIndex(g => string.Compare(g.Name, group.Name, true) == 0);
+            if (index < 0) list.Add(group);
+            else list[index] = group;
+            LoadData(list);
+        }
+
+        void LoadData(DeputiesList list)
+        {
             Deputies.Clear();
             Groups.Clear();
             foreach (DeputiesGroup group in list)

@@ -150,6 +150,13 @@ namespace NorvaLia.AutomatizationForms
             comboBoxGroups.BeginUpdate();
             rollCall.LoadDataFromFile(FileName);
             comboBoxGroups.EndUpdate();
+            // Bound through the loaded Groups table rather than "Groups.Name" on the data set,
+            // which Mono's ComboBox does not follow; the grid shares the combo's position.
+            comboBoxGroups.DataSource = rollCall.Groups;
+            comboBoxGroups.DisplayMember = comboBoxGroups.ValueMember = rollCall.Groups.NameColumn.ColumnName;
+            deputiesGridView.DataSource = null;
+            deputiesGridView.DataMember = "FK_Groups_Deputies";
+            deputiesGridView.DataSource = rollCall.Groups;
 
             // Last Active Group Name
             RollCall.GroupsRow[] rows = rollCall.Groups.Select() as RollCall.GroupsRow[];
@@ -176,6 +183,8 @@ namespace NorvaLia.AutomatizationForms
         /// </summary>
         private void LoadFromString(string xml, string groupName, string xmlMaster)
         {
+            // Start from the roster and statuses saved with the last roll call.
+            rollCall.LoadDataFromString(xml, xmlMaster);
             // An unknown group name leaves the current group unchanged.
             if (rollCall.Groups.FindByName(groupName) != null)
             {

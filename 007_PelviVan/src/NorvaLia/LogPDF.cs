@@ -164,7 +164,7 @@ namespace NorvaLia {
     {
       bool bParmPrefix = !string.IsNullOrEmpty(sParmPrefix);
       string sPrintPrefix = bParmPrefix ? sParmPrefix + " " : "";
-      ICollection dictKeys = pdfDict.Keys;
+      ICollection<PdfName> dictKeys = pdfDict.Keys;
 
       if (bTitle)
       m_LogFunc(string.Format("{0}{1}PdfDictionary, {2} items", sTitle, sPrintPrefix,
@@ -254,7 +254,7 @@ namespace NorvaLia {
               string sPrintCurrPrefix = bParmPrefix
                 ? string.Format("{0}.{1}", sParmPrefix, CurrIdx)
                 : string.Format("{0}", CurrIdx);
-              PdfObject pdfObj2 = pdfArr.GetPdfObject(CurrIdx);
+              PdfObject pdfObj2 = pdfArr[CurrIdx];
               LogPdfObject(pdfObj2, "", sPrintCurrPrefix, iMaxRecurs - 1);
             }
           }
@@ -280,10 +280,10 @@ namespace NorvaLia {
         case PdfObject.INDIRECT:
           {
           PdfIndirectReference pdfIndRef = (PdfIndirectReference)pdfObj;
-          PdfObject pdfObj2 = PdfReader.GetPdfObject(pdfIndRef as PRIndirectReference);
+          PdfObject pdfObj2 = PdfReader.GetPdfObject(pdfIndRef as PrIndirectReference);
           string sIndRefMess = string.Format("{0}{1}{2} {3}",
             sTitle, sPrintPrefix,
-            pdfIndRef == null ? "PdfIndirectReference" : "PRIndirectReference",
+            pdfIndRef is PrIndirectReference ? "PRIndirectReference" : "PdfIndirectReference",
             pdfIndRef.ToString()
             );
           // At the last level only the reference is shown. Otherwise the target is printed at
@@ -328,7 +328,7 @@ namespace NorvaLia {
 
       m_LogFunc("");
       m_LogFunc("PDF Info.");
-      LogDictEn(pdfReader.Info.GetEnumerator(), "", 1, true);
+      LogDictEn(((IDictionary)pdfReader.Info).GetEnumerator(), "", 1, true);
 
       m_LogFunc("");
       m_LogFunc("PDF objects.");
@@ -350,7 +350,7 @@ namespace NorvaLia {
       for (int PageNr = 1; PageNr <= pdfReader.NumberOfPages; PageNr++)
       {
         PdfContentParser pdfContParser
-          = new PdfContentParser(new PRTokeniser(pdfReader.GetPageContent(PageNr, pdfReader.SafeFile)));
+          = new PdfContentParser(new PrTokeniser(pdfReader.GetPageContent(PageNr, pdfReader.SafeFile)));
 
         m_LogFunc("");
         m_LogFunc(string.Format("Page {0}, ({1}).",
@@ -364,7 +364,7 @@ namespace NorvaLia {
         {
           // Each Parse call returns one operator together with its operands; an empty list means
           // the page content is exhausted.
-          ArrayList parseContent = pdfContParser.Parse(null);
+          IList<PdfObject> parseContent = pdfContParser.Parse(null);
 
           int ObjNr = 0;
           if (parseContent.Count == 0) { break; }

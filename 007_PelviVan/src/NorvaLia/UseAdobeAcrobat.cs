@@ -145,7 +145,7 @@ namespace NorvaLia {
         if ( m_cAcroApp == null
           && !UaaCallFuncAndLog(
           delegate()
-          { m_cAcroApp = new Acrobat.AcroAppClass(); return true; }
+          { m_cAcroApp = CALRAFEN.ComServer.Create<Acrobat.CAcroApp>(typeof(Acrobat.AcroAppClass).GUID, () => new Acrobat.AcroAppClass()); return true; }
           , "new Acrobat.AcroAppClass"
           ))
         {
@@ -158,7 +158,7 @@ namespace NorvaLia {
           return UaaResult.UaaUnableRunAcrobat;
         }
 
-        m_cAcroAVDoc = new Acrobat.AcroAVDocClass();
+        m_cAcroAVDoc = CALRAFEN.ComServer.Create<Acrobat.CAcroAVDoc>(typeof(Acrobat.AcroAVDocClass).GUID, () => new Acrobat.AcroAVDocClass());
 
         if(!UaaCallFuncAndLog(
           delegate()
