@@ -105,8 +105,8 @@ namespace PelviVan
 		}
 
 		/// <summary>
-		/// A play control with the time at the cursor, as ClickAddControl inserts one (the same
-		/// steps; ClickAddControl may call this).
+		/// A play control with the time at the cursor (ClickAddControl and AddControlBeforeFormText);
+		/// the time/date options add the time as text after it.
 		/// </summary>
 		internal void InsertControl(ulong time)
 		{

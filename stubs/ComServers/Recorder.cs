@@ -173,7 +173,19 @@ namespace ComServers
 
         public bool GetPosFromTime(int vtTimeHigh, int vtTimeLow, out double pdPos, out int plOffset)
         {
-            return m_file.GetPosFromTime(Recording.Join(vtTimeHigh, vtTimeLow), out pdPos, out plOffset);
+            // While recording, the running stretch counts as recorded up to now.
+            bool recording = m_recState == RecRecording;
+            if (recording)
+                m_file.Segments.Add(new[] { m_stretchStart, m_stretch.Elapsed.Ticks });
+            try
+            {
+                return m_file.GetPosFromTime(Recording.Join(vtTimeHigh, vtTimeLow), out pdPos, out plOffset);
+            }
+            finally
+            {
+                if (recording)
+                    m_file.Segments.RemoveAt(m_file.Segments.Count - 1);
+            }
         }
 
         public void SetPlPos(double dPos)
