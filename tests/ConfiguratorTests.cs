@@ -665,13 +665,10 @@ namespace ConfiguratorTests
                 App.Do(app.Form, () =>
                 {
                     app.Find<CheckBox>("checkBoxAccordingFile").Checked = true;
-                    app.Find<TextBox>("textBoxDelayBookmark").Text = "750";
                 });
                 Restart(app, "tabPageSettings");
                 Assert.True(app.Find<CheckBox>("checkBoxAccordingFile").Checked);
                 Assert.False(app.Find<CheckBox>("checkBoxAccordingFolder").Checked);
-                Assert.Equal("750", app.Find<TextBox>("textBoxDelayBookmark").Text);
-                Assert.Equal(750, Options.m_intOpts[OptionsValue.ovDelayCreateBookmark]);
             }
         }
 

@@ -7,14 +7,12 @@ namespace Configurator
 {
     /// <summary>
     /// Recording options of the add-in that no other page sets: naming a new recording after the
-    /// document (AccordingFileName) and keeping it in the document's folder (AccordingFolderName),
-    /// and the delay before a bookmark is created (DelayCreateBookmark, in milliseconds).
+    /// document (AccordingFileName) and keeping it in the document's folder (AccordingFolderName).
     /// </summary>
     public class PageSettings : PropertyPage
     {
         private CheckBox checkBoxAccordingFile;
         private CheckBox checkBoxAccordingFolder;
-        private TextBox textBoxDelayBookmark;
 
         public PageSettings()
         {
@@ -27,7 +25,6 @@ namespace Configurator
                 return true;
             Options.m_intOpts[OptionsValue.ovAccording] = checkBoxAccordingFile.Checked ? 1 : 0;
             Options.m_intOpts[OptionsValue.ovAccordingFolder] = checkBoxAccordingFolder.Checked ? 1 : 0;
-            Options.m_intOpts[OptionsValue.ovDelayCreateBookmark] = Delay;
             IsDirty = false;
             return true;
         }
@@ -40,23 +37,13 @@ namespace Configurator
         public override void UpdateDirty()
         {
             IsDirty = checkBoxAccordingFile.Checked != (Options.m_intOpts[OptionsValue.ovAccording] != 0)
-                || checkBoxAccordingFolder.Checked != (Options.m_intOpts[OptionsValue.ovAccordingFolder] != 0)
-                || Delay != Options.m_intOpts[OptionsValue.ovDelayCreateBookmark];
-        }
-
-        /// <summary>
-        /// An empty box counts as 0, as the bookmark offset does.
-        /// </summary>
-        private int Delay
-        {
-            get { return textBoxDelayBookmark.Text == "" ? 0 : EZ_Std.ConvStrToInt32(textBoxDelayBookmark.Text, 10, "Q7RM2KD4WZ8PX1TC"); }
+                || checkBoxAccordingFolder.Checked != (Options.m_intOpts[OptionsValue.ovAccordingFolder] != 0);
         }
 
         private void PageSettings_Load(object sender, EventArgs e)
         {
             checkBoxAccordingFile.Checked = Options.m_intOpts[OptionsValue.ovAccording] != 0;
             checkBoxAccordingFolder.Checked = Options.m_intOpts[OptionsValue.ovAccordingFolder] != 0;
-            textBoxDelayBookmark.Text = Options.m_intOpts[OptionsValue.ovDelayCreateBookmark].ToString();
             UpdateDirty();
         }
 
@@ -65,19 +52,11 @@ namespace Configurator
             UpdateDirty();
         }
 
-        private void textBoxDelayBookmark_KeyPress(object sender, KeyPressEventArgs e)
-        {
-            EZ_Std.KeyPressDigitOnly(sender, e);
-        }
-
         private void InitializeComponent()
         {
             GroupBox groupBoxRecording = new GroupBox();
-            Label labelDelay = new Label();
-            Label labelMs = new Label();
             this.checkBoxAccordingFile = new CheckBox();
             this.checkBoxAccordingFolder = new CheckBox();
-            this.textBoxDelayBookmark = new TextBox();
             this.SuspendLayout();
             // 
             // groupBoxRecording
@@ -106,36 +85,11 @@ namespace Configurator
             this.checkBoxAccordingFolder.Text = "Save the recording in the document's folder";
             this.checkBoxAccordingFolder.CheckedChanged += new EventHandler(this.UpdateDirtyAsHandler);
             // 
-            // labelDelay
-            // 
-            labelDelay.AutoSize = true;
-            labelDelay.Location = new Point(13, 98);
-            labelDelay.Text = "Delay before a bookmark is created:";
-            // 
-            // textBoxDelayBookmark
-            // 
-            this.textBoxDelayBookmark.Location = new Point(260, 95);
-            this.textBoxDelayBookmark.MaxLength = 5;
-            this.textBoxDelayBookmark.Name = "textBoxDelayBookmark";
-            this.textBoxDelayBookmark.Size = new Size(60, 22);
-            this.textBoxDelayBookmark.TabIndex = 2;
-            this.textBoxDelayBookmark.TextChanged += new EventHandler(this.UpdateDirtyAsHandler);
-            this.textBoxDelayBookmark.KeyPress += new KeyPressEventHandler(this.textBoxDelayBookmark_KeyPress);
-            // 
-            // labelMs
-            // 
-            labelMs.AutoSize = true;
-            labelMs.Location = new Point(326, 98);
-            labelMs.Text = "ms";
-            // 
             // PageSettings
             // 
             this.Controls.Add(groupBoxRecording);
-            this.Controls.Add(labelDelay);
-            this.Controls.Add(this.textBoxDelayBookmark);
-            this.Controls.Add(labelMs);
             this.Name = "PageSettings";
-            this.Size = new Size(530, 130);
+            this.Size = new Size(530, 90);
             this.Load += new EventHandler(this.PageSettings_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
