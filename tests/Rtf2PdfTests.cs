@@ -129,6 +129,13 @@ namespace NorvaLiaTests
         }
 
         [Fact]
+        public void FontCharsetGivesItsCodePage()
+        {
+            Convert(@"{\rtf1\ansi\ansicpg1252{\fonttbl{\f0\fcharset204 DejaVu Sans;}}\pard\f0 \'cf\'f0\'e8\'e2\'e5\'f2\par}");
+            Assert.Contains("\u041f\u0440\u0438\u0432\u0435\u0442", PelviVanTests.HtmlExportJob.Run("pdftotext", Path.Combine(_dir, "doc.pdf") + " -"));
+        }
+
+        [Fact]
         public void TableRowsKeepCellWidthsAndAnEmptyRowPasses()
         {
             string c = Content(Convert(Head + @"\trowd\cellx2000\cellx6000\pard\intbl A\cell B\cell\row\trowd\cellx2000\lastrow\row\pard After\par}"), 1);
