@@ -43,6 +43,8 @@ namespace WordHost
         /// <summary>Shown start and length of each control's "[>name time]".</summary>
         private readonly Dictionary<int, KeyValuePair<int, Word.InlineShape>> m_controls = new Dictionary<int, KeyValuePair<int, Word.InlineShape>>();
         private IDTExtensibility2 m_addin;
+        /// <summary>The document text last shown.</summary>
+        private string m_shown;
         private Array m_custom = new object[0];
         private string m_loadImage;
 
@@ -52,6 +54,18 @@ namespace WordHost
             Size = new Size(900, 600);
             Controls.Add(m_text);
             Controls.Add(m_ribbon);
+            // What the add-in writes outside a ribbon click (a form's result) shows once the host is idle again.
+            Application.Idle += delegate
+            {
+                try
+                {
+                    if (!IsDisposed && m_word.ActiveDocument.Content.Text != m_shown)
+                        ShowDocument();
+                }
+                catch (COMException)
+                {
+                }
+            };
             if (fileName != null)
             {
                 object file = fileName;
@@ -281,7 +295,7 @@ namespace WordHost
                 m_text.Text = string.Empty;
                 return;
             }
-            string text = doc.Content.Text;
+            string text = m_shown = doc.Content.Text;
             int k = 0;
             for (int i = 0; i < text.Length; i++)
             {
