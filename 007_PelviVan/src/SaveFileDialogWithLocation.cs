@@ -12,10 +12,11 @@ namespace PelviVan
     internal class SaveFileDialogWithLocation : Form
     {
         private readonly TextBox textBoxFile = new TextBox();
-        private readonly ComboBox comboLocation = new ComboBox();
+        protected readonly Label labelLocation = new Label { Text = "Web location of the media (leave empty for the folder of the page):", Location = new Point(12, 63), AutoSize = true };
+        protected readonly ComboBox comboLocation = new ComboBox();
         private readonly Button buttonBrowse = new Button();
-        private readonly Button buttonOK = new Button();
-        private readonly Button buttonCancel = new Button();
+        protected readonly Button buttonOK = new Button();
+        protected readonly Button buttonCancel = new Button();
 
         internal string DefaultExt = String.Empty;
         internal string Filter = String.Empty;
@@ -28,7 +29,6 @@ namespace PelviVan
             buttonBrowse.SetBounds(348, 31, 75, 23);
             buttonBrowse.Text = "Browse...";
             buttonBrowse.Click += buttonBrowse_Click;
-            var labelLocation = new Label { Text = "Web location of the media (leave empty for the folder of the page):", Location = new Point(12, 63), AutoSize = true };
             comboLocation.SetBounds(12, 81, 411, 21);
             buttonOK.SetBounds(267, 118, 75, 23);
             buttonOK.Text = "Save";
