@@ -686,6 +686,8 @@ namespace ConfiguratorTests
                 Assert.Equal(new[] { "Windows Media Video 9", "Windows Media Video 9 Advanced Profile" }, App.Do(video, () => video.Items.Cast<object>().Select(i => i.ToString()).ToArray()));
                 Assert.Equal("Windows Media Audio 9.2", audio.Text);
                 Assert.Equal("Windows Media Video 9", video.Text);
+                Assert.Equal(new[] { "Windows Media, player above the text", "Windows Media, player beside the text", "MP4, player below the text", "MP4, player beside the text" },
+                    Enumerable.Range(0, 4).Select(i => app.Find<RadioButton>("radioButtonHtml" + i).Text));
                 App.Do(app.Form, () =>
                 {
                     audio.SelectedIndex = 1;
@@ -696,7 +698,7 @@ namespace ConfiguratorTests
                     app.Find<TextBox>("textBoxWidth").Text = "640";
                     app.Find<TextBox>("textBoxHeight").Text = "480";
                     app.Find<TextBox>("textBoxFPS").Text = "99";
-                    app.Find<RadioButton>("radioButtonHtml2").Checked = true;
+                    app.Find<RadioButton>("radioButtonHtml3").Checked = true;
                     app.Find<RadioButton>("radioButtonPdf0").Checked = true;
                     app.Find<CheckBox>("checkBoxPdfStartButton").Checked = true;
                 });
@@ -705,7 +707,7 @@ namespace ConfiguratorTests
                 App.Do(app.Form, () => app.Find<TextBox>("textBoxFPS").Text = "15");
                 app.Press("buttonApply");
                 Assert.False(apply.Enabled);
-                Assert.Equal(new[] { 3, 3, 2, 250000, 0, 640, 480, 15, 2, 0, 1 }, new[] { OptionsValue.ovAudioCodec, OptionsValue.ovAudioFormat,
+                Assert.Equal(new[] { 3, 3, 2, 250000, 0, 640, 480, 15, 3, 0, 1 }, new[] { OptionsValue.ovAudioCodec, OptionsValue.ovAudioFormat,
                     OptionsValue.ovVideoCodec, OptionsValue.ovVideoBitrate, OptionsValue.ovKeepVideoFormat, OptionsValue.ovVideoWidth, OptionsValue.ovVideoHeight,
                     OptionsValue.ovVideoFPS, OptionsValue.ovHTMLExportType, OptionsValue.ovPDFExportType, OptionsValue.ovUsePDFStartBM }.Select(o => Options.m_intOpts[o]));
             }

@@ -104,15 +104,15 @@ namespace PelviVanTests
 
         public string Raw { get { return Encoding.GetEncoding(28591).GetString(File.ReadAllBytes(Pdf)); } }
 
-        /// <summary>Play buttons (widgets) with their page, in page order.</summary>
-        public List<Tuple<int, iTextSharp.text.Rectangle>> Buttons()
+        /// <summary>Play buttons (widgets) with their page and the start time their script plays from, in page order.</summary>
+        public List<Tuple<int, iTextSharp.text.Rectangle, string>> Buttons()
         {
             var reader = new PdfReader(Pdf);
-            var list = new List<Tuple<int, iTextSharp.text.Rectangle>>();
+            var list = new List<Tuple<int, iTextSharp.text.Rectangle, string>>();
             for (int p = 1; p <= reader.NumberOfPages; p++)
                 foreach (var a in (reader.GetPageN(p).GetAsArray(PdfName.Annots) ?? new PdfArray()).ArrayList.Select(o => (PdfDictionary)PdfReader.GetPdfObject(o)))
                     if (PdfName.Widget.Equals(a.GetAsName(PdfName.Subtype)))
-                        list.Add(Tuple.Create(p, PdfReader.GetNormalizedRectangle(a.GetAsArray(PdfName.Rect))));
+                        list.Add(Tuple.Create(p, PdfReader.GetNormalizedRectangle(a.GetAsArray(PdfName.Rect)), Regex.Match(Script(a), @"time: [\d.]+").Value));
             reader.Close();
             return list;
         }
@@ -132,12 +132,17 @@ namespace PelviVanTests
             var list = new List<string>();
             for (var o = reader.Catalog.GetAsDict(PdfName.Outlines).GetAsDict(PdfName.First); o != null; o = o.GetAsDict(PdfName.Next))
             {
-                var script = PdfReader.GetPdfObject(o.GetAsDict(PdfName.A).Get(PdfName.Js));
-                string js = script is PrStream ? Encoding.UTF8.GetString(PdfReader.GetStreamBytes((PrStream)script)) : ((PdfString)script).ToUnicodeString();
+                string js = Script(o);
                 list.Add(string.Join(" ", o.GetAsString(PdfName.Title).ToUnicodeString(), Regex.Match(js, @"time: [\d.]+").Value, Regex.Match(js, @"^this.pageNum=\d+").Value).Trim());
             }
             reader.Close();
             return list.ToArray();
+        }
+
+        static string Script(PdfDictionary item)
+        {
+            var script = PdfReader.GetPdfObject(item.GetAsDict(PdfName.A).Get(PdfName.Js));
+            return script is PrStream ? Encoding.UTF8.GetString(PdfReader.GetStreamBytes((PrStream)script)) : ((PdfString)script).ToUnicodeString();
         }
 
         public void Dispose()
@@ -162,16 +167,15 @@ namespace PelviVanTests
                 Assert.Equal("Export to PDF is complete.", job.Export(method));
                 Assert.Contains("The vote", job.Text);
                 var buttons = job.Buttons();
-                Assert.Equal(2, buttons.Count);
+                Assert.Equal(new[] { "time: 1.5", "time: 4" }, buttons.Select(b => b.Item3));
                 // Each button stands where its control stood: on the line of the word before it, just after it.
                 foreach (var b in buttons.Zip(new[] { "Minutes", "vote" }, (b, w) => new { b.Item2, End = job.WordEnd(w) }))
                 {
                     Assert.InRange(b.Item2.Left - b.End[0], 0, 8);
                     Assert.InRange(b.End[1], b.Item2.Bottom, b.Item2.Top);
                 }
-                // Without ole32 the internal method can't read the controls' names and times from the RTF.
-                Assert.Equal(method == 0 ? new[] { "Start of recording time: 0 this.pageNum=0", "time: 0 this.pageNum=0", "time: 0 this.pageNum=0" }
-                    : new[] { "Start of recording time: 0", "Opening time: 1.5 this.pageNum=0", "Vote time: 4 this.pageNum=0" }, job.Outline());
+                string page = method == 0 ? " this.pageNum=0" : "";
+                Assert.Equal(new[] { "Start of recording time: 0" + page, "Opening time: 1.5 this.pageNum=0", "Vote time: 4 this.pageNum=0" }, job.Outline());
                 Assert.Contains("(movie.wma)", job.Raw);
                 Assert.Equal(new[] { "out.PDF" }, Directory.GetFiles(job.Job.Dir, "out*").Select(Path.GetFileName));
             }

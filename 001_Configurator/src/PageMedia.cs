@@ -7,8 +7,10 @@ namespace Configurator
 {
     /// <summary>
     /// Export settings: the Windows Media conversion (ControlMediaSimple, which loads itself and
-    /// finds this page through its group box), which videos the HTML export makes
-    /// (HTMLExportType: 0 both, 1 Windows Media only, 2 MP4 only) and how the PDF export works
+    /// finds this page through its group box), the media and layout of the HTML export
+    /// (HTMLExportType: 0 Windows Media with the player in a frame above the text, 1 Windows Media
+    /// with the player beside the text, 2 MP4 with the player below the text, 3 MP4 with the
+    /// player beside the text) and how the PDF export works
     /// (PDFExportType: 0 internal, 1 Acrobat, 2 Word; PDFExportStartBM adds a button that plays
     /// the recording from the start).
     /// </summary>
@@ -111,9 +113,9 @@ namespace Configurator
             // groupBoxHtml
             // 
             groupBoxHtml.Location = new Point(3, 340);
-            groupBoxHtml.Size = new Size(295, 110);
+            groupBoxHtml.Size = new Size(295, 135);
             groupBoxHtml.Text = "HTML export";
-            this._htmlTypes = AddRadioGroup(groupBoxHtml, "radioButtonHtml", new[] { "Windows Media and MP4 video", "Windows Media video only", "MP4 video only" });
+            this._htmlTypes = AddRadioGroup(groupBoxHtml, "radioButtonHtml", new[] { "Windows Media, player above the text", "Windows Media, player beside the text", "MP4, player below the text", "MP4, player beside the text" });
             // 
             // groupBoxPdf
             // 

@@ -23,13 +23,20 @@ namespace WelroRex
 
     /// <summary>
     /// Coclass interface of the control Word holds as an inline shape. It carries IHCPlayControl's
-    /// IID, which RtfObjData asks OleLoad for.
+    /// IID, which RtfObjData asks OleLoad for. It declares IHCPlayControl's members itself rather
+    /// than inheriting them: Mono's COM interop does not reach the members that a ComImport
+    /// interface inherits (a call to one crashes the runtime), while a cast to IHCPlayControl asks
+    /// the object for that interface.
     /// </summary>
     [ComImport]
     [Guid("4A74238C-D8C8-459B-A483-11EBC6A63C72")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [CoClass(typeof(CALRAFENPlayCtrlClass))]
-    public interface CALRAFENPlayCtrl : IHCPlayControl, _IHCPlayControlEvents_Event
+    public interface CALRAFENPlayCtrl : _IHCPlayControlEvents_Event
     {
+        string Name { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+
+        ulong Time { get; set; }
     }
 
     [ClassInterface(ClassInterfaceType.None)]

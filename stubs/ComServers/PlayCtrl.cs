@@ -6,7 +6,7 @@ using WelroRex;
 
 namespace ComServers
 {
-    public class PlayCtrl : CALRAFENPlayCtrl
+    public class PlayCtrl : CALRAFENPlayCtrl, IHCPlayControl
     {
         public string Name { get; set; } = string.Empty;
 
