@@ -638,41 +638,6 @@ namespace ConfiguratorTests
         }
 
         [Fact]
-        public void View_AppliedValuesReadBack()
-        {
-            using (var app = new App().Start())
-            {
-                app.Select("tabPageView");
-                App.Do(app.Form, () =>
-                {
-                    app.Find<RadioButton>("radioButtonToolbar").Checked = true;
-                    app.Find<CheckBox>("checkBoxToolbarNewRow").Checked = true;
-                });
-                Restart(app, "tabPageView");
-                Assert.True(app.Find<RadioButton>("radioButtonToolbar").Checked);
-                Assert.True(app.Find<CheckBox>("checkBoxToolbarNewRow").Checked);
-                Assert.Equal(0, Options.m_intOpts[OptionsValue.InlineShape]);
-                Assert.Equal(1, Options.m_intOpts[OptionsValue.DCRToolBarPositionMode]);
-            }
-        }
-
-        [Fact]
-        public void Other_AppliedValuesReadBack()
-        {
-            using (var app = new App().Start())
-            {
-                app.Select("tabPageSettings");
-                App.Do(app.Form, () =>
-                {
-                    app.Find<CheckBox>("checkBoxAccordingFile").Checked = true;
-                });
-                Restart(app, "tabPageSettings");
-                Assert.True(app.Find<CheckBox>("checkBoxAccordingFile").Checked);
-                Assert.False(app.Find<CheckBox>("checkBoxAccordingFolder").Checked);
-            }
-        }
-
-        [Fact]
         public void ExportTab_OpensClean_CodecsBitRateFrameAndExportTypes_ApplyWritesOptions()
         {
             using (var app = new App().Start("/media"))

@@ -10,7 +10,7 @@ using Xunit;
 namespace NorvaLiaTests
 {
     /// <summary>
-    /// Saves registry values in the constructor and puts them back (or deletes them) on Dispose.
+    /// Saves registry values in the constructor and puts them back (or deletes them), flushed, on Dispose.
     /// </summary>
     sealed class RegRestore : IDisposable
     {
@@ -33,12 +33,28 @@ namespace NorvaLiaTests
             return new RegRestore(root, Options.RegistryKeySetting, Array.ConvertAll(ovs, Options.GetItemRegValName));
         }
 
+        /// <summary>Sets the values (null deletes), each in the order of the names, flushed at once.</summary>
+        public RegRestore Set(params object[] values)
+        {
+            using (var k = _root.CreateSubKey(_key))
+            {
+                for (int i = 0; i < _names.Length; i++)
+                    if (values[i] == null) k.DeleteValue(_names[i], false);
+                    else k.SetValue(_names[i], values[i]);
+                k.Flush();
+            }
+            return this;
+        }
+
         public void Dispose()
         {
             using (var k = _root.CreateSubKey(_key))
+            {
                 for (int i = 0; i < _names.Length; i++)
                     if (_vals[i] == null) k.DeleteValue(_names[i], false);
                     else k.SetValue(_names[i], _vals[i], _kinds[i]);
+                k.Flush();
+            }
             if (!_existed)
                 _root.DeleteSubKeyTree(_key, false);
         }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -9,6 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using NorvaLia;
+using NorvaLiaTests;
 using PelviVan;
 using Xunit;
 using Action = System.Action;
@@ -16,37 +16,6 @@ using App = ConfiguratorTests.App;
 
 namespace PelviVanTests
 {
-    /// <summary>Registry values set at once (null deletes), each write flushed; Dispose puts the old ones back.</summary>
-    sealed class RegValues : IDisposable
-    {
-        readonly List<Action> _undo = new List<Action>();
-
-        public RegValues Set(RegistryKey root, string key, params object[] namesAndValues)
-        {
-            for (int i = 0; i < namesAndValues.Length; i += 2)
-            {
-                string name = (string)namesAndValues[i];
-                object old;
-                using (var k = root.CreateSubKey(key)) old = k.GetValue(name);
-                _undo.Insert(0, () => Write(root, key, name, old));
-                Write(root, key, name, namesAndValues[i + 1]);
-            }
-            return this;
-        }
-
-        static void Write(RegistryKey root, string key, string name, object value)
-        {
-            using (var k = root.CreateSubKey(key))
-            {
-                if (value == null) k.DeleteValue(name, false);
-                else k.SetValue(name, value);
-                k.Flush();
-            }
-        }
-
-        public void Dispose() { _undo.ForEach(u => u()); }
-    }
-
     /// <summary>
     /// A document with two play controls, 1.5 s and (by default) 4 s into a recording, whose recording
     /// is chosen (its document variable), open in Word's stand-in with the add-in; the COM stand-ins
@@ -59,7 +28,7 @@ namespace PelviVanTests
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "html" + Guid.NewGuid().ToString("N"));
         public string Out { get { return Path.Combine(Dir, "out.HTML"); } }
         public readonly Host Host;
-        readonly IDisposable _servers;
+        readonly RegRestore[] _servers;
         /// <summary>
         /// Held open so that Mono keeps one copy of the settings for the job, flushed at its end: a copy
         /// dropped with unsaved values is written to the file later, over what came after.
@@ -69,11 +38,13 @@ namespace PelviVanTests
         public HtmlExportJob(double second = 4, int seconds = 6, bool chooseRecording = true)
         {
             string servers = Path.Combine(Path.GetDirectoryName(typeof(Addin).Assembly.Location), "ComServers.dll");
-            _servers = new RegValues()
-                .Set(Registry.ClassesRoot, @"CLSID\{FB7FFDA6-DBD4-4A2C-8CC6-F6F2C4F34C3C}\InprocServer32", "Class", "ComServers.Player", "CodeBase", servers)
-                .Set(Registry.ClassesRoot, @"CLSID\{EA27FDED-EB68-48FE-9E5E-931F3C561DA9}\InprocServer32", "Class", "ComServers.AsfWriter", "CodeBase", servers)
-                .Set(Registry.ClassesRoot, @"CLSID\" + PlayCtrl + @"\InprocServer32", "Class", "ComServers.PlayCtrl", "CodeBase", servers)
-                .Set(Registry.ClassesRoot, @"CALRAFENPlayCtrl.CALRAFENPlayCtrlCtrl.1\CLSID", "", PlayCtrl);
+            _servers = new[]
+            {
+                new RegRestore(Registry.ClassesRoot, @"CLSID\{FB7FFDA6-DBD4-4A2C-8CC6-F6F2C4F34C3C}\InprocServer32", "Class", "CodeBase").Set("ComServers.Player", servers),
+                new RegRestore(Registry.ClassesRoot, @"CLSID\{EA27FDED-EB68-48FE-9E5E-931F3C561DA9}\InprocServer32", "Class", "CodeBase").Set("ComServers.AsfWriter", servers),
+                new RegRestore(Registry.ClassesRoot, @"CLSID\" + PlayCtrl + @"\InprocServer32", "Class", "CodeBase").Set("ComServers.PlayCtrl", servers),
+                new RegRestore(Registry.ClassesRoot, @"CALRAFENPlayCtrl.CALRAFENPlayCtrlCtrl.1\CLSID", "").Set(PlayCtrl),
+            };
             // The add-in checks the player once per process; other tests may have asked before.
             typeof(Player).GetField("IsInstalled", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
             Directory.CreateDirectory(Dir);
@@ -170,7 +141,7 @@ namespace PelviVanTests
         public void Dispose()
         {
             Host.Dispose();
-            _servers.Dispose();
+            foreach (var s in _servers) s.Dispose();
             _settings.Flush();
             _settings.Dispose();
             Directory.Delete(Dir, true);
@@ -189,11 +160,8 @@ namespace PelviVanTests
         /// </summary>
         static object[] InDomain(CrossAppDomainDelegate job, int layout = 0)
         {
-            string settings = Options.RegistryKeySetting;
-            using (new RegValues()
-                .Set(Options.GetSettingsRootRegKey(), settings, Options.GetItemRegValName(OptionsValue.HtmlSlidePos), layout)
-                .Set(Registry.CurrentUser, settings, Options.GetItemRegValName(OptionsValue.HtmlOutputTempWebLocation), null,
-                    Options.GetItemRegValName(OptionsValue.HtmlOutputTempWebLocationSet), null))
+            using (RegRestore.Settings(Options.GetSettingsRootRegKey(), OptionsValue.HtmlSlidePos).Set(layout))
+            using (RegRestore.Settings(Registry.CurrentUser, OptionsValue.HtmlOutputTempWebLocation, OptionsValue.HtmlOutputTempWebLocationSet).Set(null, null))
             {
                 AppDomain domain = AppDomain.CreateDomain("html", null, AppDomain.CurrentDomain.SetupInformation);
                 try

@@ -196,6 +196,18 @@ namespace PelviVanTests
         }
 
         [Fact]
+        public void Play_ToTheEndOfTheRecording_ButtonsFollowWithoutAClick()
+        {
+            using (var job = new RecJob())
+            {
+                string[] ids = { ToolbarBase.BUTTON_PLAYSTART_ID, ToolbarBase.BUTTON_PLAYSTOP_ID };
+                job.Click(ToolbarBase.BUTTON_PLAYSTART_ID);
+                Assert.Equal(new[] { false, true }, job.Enabled(ids));
+                Assert.Equal(new[] { true, false }, App.Wait(() => { Application.DoEvents(); return job.Enabled(ids); }, e => !e[1]));
+            }
+        }
+
+        [Fact]
         public void PrintTime_ClockTimeInModeA_OffsetInTheRecordingInModeO()
         {
             using (var job = new RecJob())

@@ -90,7 +90,11 @@ namespace PelviVan
 					m_toolbar.CreateToolbar();
 					// Either may be missing; the commands needing it stay disabled then.
 					if (Recorder.IsInstalled) m_recorder.Create();
-					if (Player.IsInstalled) m_player.Create();
+					// Without the recorder the player plays, and its play state is followed instead.
+					if (Player.IsInstalled && m_player.Create() && !m_recorder.IsPresent)
+					{
+						m_player.OnPlStatusChanged += status => { if (!m_inFinalize) RecorderPlayStateChanged(status); };
+					}
 					try
 					{
 						m_macrosWindow = new MacrosWindow(this);

@@ -5,7 +5,7 @@ using CALRAFENPlayerCtrl;
 namespace PelviVan {
   /// <summary>
   /// Wraps the player control (plays and converts recordings) as Recorder wraps the recorder. Call
-  /// Create before any other member and Done when finished; subscribe to the events after Create.
+  /// Create before any other member and Done when finished; subscribe to OnPlStatusChanged after Create.
   /// </summary>
   internal class Player {
 
@@ -60,13 +60,8 @@ namespace PelviVan {
       get { return m_player != null; }
     }
 
-    // The control's events, for the Addin: 0 stopped, 1 played, 2 paused; shown/hidden; file opened/closed; error text.
+    // The control's play state, for the Addin: 0 stopped, 1 played, 2 paused.
     internal event ICGRPlayerEvents_OnPlStatusChangedEventHandler OnPlStatusChanged { add { m_player.OnPlStatusChanged += value; } remove { m_player.OnPlStatusChanged -= value; } }
-    internal event ICGRPlayerEvents_OnShowEventHandler OnShow { add { m_player.OnShow += value; } remove { m_player.OnShow -= value; } }
-    internal event ICGRPlayerEvents_OnHideEventHandler OnHide { add { m_player.OnHide += value; } remove { m_player.OnHide -= value; } }
-    internal event ICGRPlayerEvents_OnFileOpenEventHandler OnFileOpen { add { m_player.OnFileOpen += value; } remove { m_player.OnFileOpen -= value; } }
-    internal event ICGRPlayerEvents_OnFileCloseEventHandler OnFileClose { add { m_player.OnFileClose += value; } remove { m_player.OnFileClose -= value; } }
-    internal event ICGRPlayerEvents_OnErrorEventHandler OnError { add { m_player.OnError += value; } remove { m_player.OnError -= value; } }
 
     internal string FileName {
       get {
@@ -79,20 +74,12 @@ namespace PelviVan {
       return m_player.OpenFile(fn) != 0;
     }
 
-    internal void CloseFile() {
-      m_player.CloseFile();
-    }
-
     internal void Play() {
       m_player.PlStart();
     }
 
     internal void Stop() {
       m_player.PlStop();
-    }
-
-    internal void Pause() {
-      m_player.PlPause();
     }
 
     /// <summary>
@@ -108,18 +95,6 @@ namespace PelviVan {
     internal double Position {
       get { return m_player.GetPlPos(); }
       set { m_player.SetPlPos(value); }
-    }
-
-    internal bool IsVisible {
-      get { return m_player.IsVisible() != 0; }
-    }
-
-    internal void ShowUI() {
-      m_player.ShowUI();
-    }
-
-    internal void HideUI() {
-      m_player.HideUI();
     }
 
     /// <summary>

@@ -16,7 +16,6 @@ namespace ComServers
     public class Player : CALRAFENPlayerCtrl
     {
         readonly Recording m_file = new Recording();
-        bool m_visible;
         volatile Process m_conversion;
         volatile bool m_stopped;
 
@@ -35,24 +34,9 @@ namespace ComServers
             m_file.PlayStateChanged += state => { if (OnPlStatusChanged != null) OnPlStatusChanged(state); };
         }
 
-        public void ShowUI()
-        {
-            m_visible = true;
-            if (OnShow != null)
-                OnShow();
-        }
-
-        public void HideUI()
-        {
-            m_visible = false;
-            if (OnHide != null)
-                OnHide();
-        }
-
-        public sbyte IsVisible()
-        {
-            return (sbyte)(m_visible ? 1 : 0);
-        }
+        public void ShowUI() { throw new NotImplementedException(); }
+        public void HideUI() { throw new NotImplementedException(); }
+        public sbyte IsVisible() { throw new NotImplementedException(); }
 
         public sbyte OpenFile(string FileName)
         {
@@ -89,10 +73,7 @@ namespace ComServers
             m_file.Stop();
         }
 
-        public void PlPause()
-        {
-            m_file.Pause();
-        }
+        public void PlPause() { throw new NotImplementedException(); }
 
         public int GetPlStatus()
         {
@@ -111,10 +92,7 @@ namespace ComServers
                 OnPlPosChanged(m_file.Position);
         }
 
-        public sbyte ConvertToWav(string FileName)
-        {
-            return (sbyte)(Convert(FileName, "wav", "-vn", "-c:a", "pcm_s16le") == 0 ? 1 : 0);
-        }
+        public sbyte ConvertToWav(string FileName) { throw new NotImplementedException(); }
 
         public sbyte GetPosFromTime(int vtTimeHigh, int vtTimeLow, out double pdPos, out int plOffset)
         {

@@ -52,10 +52,7 @@ namespace ComServers
             m_visible = true;
         }
 
-        public void HideUI()
-        {
-            m_visible = false;
-        }
+        public void HideUI() { throw new NotImplementedException(); }
 
         public bool IsVisible()
         {
@@ -204,10 +201,7 @@ namespace ComServers
             m_file.Stop();
         }
 
-        public void PlayPause()
-        {
-            m_file.Pause();
-        }
+        public void PlayPause() { throw new NotImplementedException(); }
 
         public int GetPlayState()
         {
@@ -224,10 +218,7 @@ namespace ComServers
             return m_file.GetPlayTime(out vtTimeHigh, out vtTimeLow);
         }
 
-        public bool IsExportEnabled()
-        {
-            return true;
-        }
+        public bool IsExportEnabled() { throw new NotImplementedException(); }
 
         public int CheckFuncDisable()
         {
