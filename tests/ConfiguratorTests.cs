@@ -85,7 +85,9 @@ namespace ConfiguratorTests
         {
             for (int i = 0; i < 200; i++)
             {
-                T v = get();
+                T v;
+                // A window opened or closed on a UI thread while the open forms are read here: read again.
+                try { v = get(); } catch (InvalidOperationException) { Thread.Sleep(50); continue; }
                 if (ok(v)) return v;
                 Thread.Sleep(50);
             }
@@ -425,16 +427,18 @@ namespace ConfiguratorTests
         {
             using (var app = new App().Start("/about"))
             {
-                var text = app.Find<TextBox>("textBoxAbout");
-                Assert.Matches(@"\r\nNorvaLia\.dll +\d{4}-\d\d-\d\d \d\d:\d\d +\d+ bytes\r\n", text.Text);   // the component table
-                Assert.Contains("Installation folder: " + app.Dir + "\r\nDebug log: Off", text.Text);
+                var box = app.Find<TextBox>("textBoxAbout");
+                // Read on the UI thread once the page has filled it.
+                string text = App.Wait(() => App.Do(app.Form, () => box.Text), t => t.Length > 0);
+                Assert.Matches(@"\r\nNorvaLia\.dll +\d{4}-\d\d-\d\d \d\d:\d\d +\d+ bytes\r\n", text);   // the component table
+                Assert.Contains("Installation folder: " + app.Dir + "\r\nDebug log: Off", text);
                 app.Press("buttonCopyToClipboard");
-                Assert.Equal(text.Text, App.Do(app.Form, () => Clipboard.GetText()));
+                Assert.Equal(text, App.Do(app.Form, () => Clipboard.GetText()));
                 app.Click("buttonLicense");
                 var license = App.OpenForm(f => f is LicenseForm);
-                var box = (TextBox)license.Controls["textBoxLicense"];
-                Assert.True(box.ReadOnly);
-                Assert.StartsWith("This software is licensed", box.Text);
+                var licenseBox = (TextBox)license.Controls["textBoxLicense"];
+                Assert.True(licenseBox.ReadOnly);
+                Assert.StartsWith("This software is licensed", App.Do(license, () => licenseBox.Text));
                 App.Do(license, () => ((Button)license.Controls["buttonOK"]).PerformClick());
                 App.Wait(() => license.Visible, v => !v);
             }
@@ -630,7 +634,7 @@ namespace ConfiguratorTests
                 Assert.Equal("Yes", Options.m_stringOpts[OptionsValue.ovVoteYes]);
                 App.Do(app.Form, () => app.Find<TextBox>("textBoxVoteNo").Text = "Nay");
                 Restart(app, "tabPageVote");
-                Assert.Equal(new[] { "Aye", "Nay" }, new[] { "textBoxVoteYes", "textBoxVoteNo" }.Select(n => app.Find<TextBox>(n).Text));
+                Assert.Equal(new[] { "Aye", "Nay" }, App.Do(app.Form, () => new[] { "textBoxVoteYes", "textBoxVoteNo" }.Select(n => app.Find<TextBox>(n).Text).ToArray()));
                 Assert.True(app.Find<CheckBox>("checkBoxVoteRandom").Checked);
                 Assert.False(app.Find<CheckBox>("checkBoxVotingForAll").Checked);
                 Assert.Equal(0, Options.m_intOpts[OptionsValue.ovVotingForAll]);
