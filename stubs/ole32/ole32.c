@@ -79,6 +79,17 @@ static HRESULT get_Time(Object *o, uint64_t *time)
     return S_OK;
 }
 
+/* Converts inLen bytes of in from one encoding to another into out; the bytes written, or -1 on bad input. */
+static long Recode(const char *to, const char *from, const void *in, size_t inLen, char *out, size_t outCap)
+{
+    char *inPtr = (char *)in, *outPtr = out;
+    size_t outLeft = outCap;
+    iconv_t cd = iconv_open(to, from);
+    size_t done = iconv(cd, &inPtr, &inLen, &outPtr, &outLeft);
+    iconv_close(cd);
+    return done == (size_t)-1 ? -1 : (long)(outCap - outLeft);
+}
+
 /* The Name follows as BinaryWriter writes a string: its UTF-8 length in 7-bit groups, then the bytes. */
 static HRESULT get_Name(Object *o, WCHAR **name)
 {
@@ -93,17 +104,13 @@ static HRESULT get_Name(Object *o, WCHAR **name)
     uint32_t *bstr = malloc(4 + 2 * len + 2);
     if (!bstr)
         return E_OUTOFMEMORY;
-    char *in = (char *)o->contents + at, *out = (char *)(bstr + 1);
-    size_t inLeft = len, outLeft = 2 * len;
-    iconv_t cd = iconv_open("UTF-16LE", "UTF-8");
-    size_t done = iconv(cd, &in, &inLeft, &out, &outLeft);
-    iconv_close(cd);
-    if (done == (size_t)-1) {
+    long bytes = Recode("UTF-16LE", "UTF-8", o->contents + at, len, (char *)(bstr + 1), 2 * len);
+    if (bytes < 0) {
         free(bstr);
         return STG_E_DOCFILECORRUPT;
     }
-    bstr[0] = (uint32_t)(2 * len - outLeft);
-    memset(out, 0, 2);
+    bstr[0] = (uint32_t)bytes;
+    memset((char *)(bstr + 1) + bytes, 0, 2);
     *name = (WCHAR *)(bstr + 1);
     return S_OK;
 }
@@ -229,12 +236,9 @@ static char *Utf8(const WCHAR *name)
     size_t len = 0;
     while (name[len])
         len++;
-    char *in = (char *)name, *path = malloc(3 * len + 1), *out = path;
-    size_t inLeft = 2 * len, outLeft = 3 * len;
-    iconv_t cd = iconv_open("UTF-8", "UTF-16LE");
-    iconv(cd, &in, &inLeft, &out, &outLeft);
-    iconv_close(cd);
-    *out = 0;
+    char *path = malloc(3 * len + 1);
+    long bytes = Recode("UTF-8", "UTF-16LE", name, 2 * len, path, 3 * len);
+    path[bytes < 0 ? 0 : bytes] = 0;
     return path;
 }
 
