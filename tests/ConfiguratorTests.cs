@@ -112,6 +112,28 @@ namespace ConfiguratorTests
             Do(b, () => b.BeginInvoke((Action)(() => { try { b.PerformClick(); } catch (Exception e) { Application.OnThreadException(e); } })));
         }
         public void Click(string name) { Click(Find<Button>(name)); }
+        /// <summary>
+        /// Clicks on this thread, the one of the windows the click opens, while drive answers them from another
+        /// thread; an exception in drive closes the windows and fails the test.
+        /// </summary>
+        public static void ClickDriven(Action click, Action drive)
+        {
+            Exception error = null;
+            var driver = new Thread(() =>
+            {
+                try { drive(); }
+                catch (Exception e)
+                {
+                    error = e;
+                    foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.BeginInvoke((Action)f.Close);
+                }
+            });
+            driver.Start();
+            click();
+            driver.Join();
+            if (error != null) throw new Exception(error.ToString());
+        }
+
         /// <summary>Clicks and waits until the click is handled.</summary>
         public void Press(string name) { Do(Form, () => Find<Button>(name).PerformClick()); }
 

@@ -79,23 +79,7 @@ namespace PelviVanTests
         /// Clicks a ribbon button on this thread, the one of all windows of the job (see InDomain), while
         /// drive answers the windows from another thread.
         /// </summary>
-        public void Click(string id, Action drive)
-        {
-            Exception error = null;
-            var driver = new Thread(() =>
-            {
-                try { drive(); }
-                catch (Exception e)
-                {
-                    error = e;
-                    foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.BeginInvoke((Action)f.Close);
-                }
-            });
-            driver.Start();
-            Host.Connect.OnButtonClick(new Ctl(id));
-            driver.Join();
-            if (error != null) throw new Exception(error.ToString());
-        }
+        public void Click(string id, Action drive) { App.ClickDriven(() => Host.Connect.OnButtonClick(new Ctl(id)), drive); }
 
         /// <summary>Exports to Out through the ribbon; whileConverting gets the progress form. Returns the final message.</summary>
         public string Export(Action<Form> whileConverting = null)

@@ -66,23 +66,7 @@ namespace PelviVanTests
         public void Click(string id) { Host.Connect.OnButtonClick(new Ctl(id)); }
 
         /// <summary>Clicks on this thread, the one of the add-in's windows, while another thread answers the window it opens.</summary>
-        public void Click(string id, Action answer)
-        {
-            Exception error = null;
-            var driver = new Thread(() =>
-            {
-                try { answer(); }
-                catch (Exception e)
-                {
-                    error = e;
-                    foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.BeginInvoke((Action)f.Close);
-                }
-            });
-            driver.Start();
-            Click(id);
-            driver.Join();
-            Assert.Null(error);
-        }
+        public void Click(string id, Action answer) { App.ClickDriven(() => Click(id), answer); }
 
         public bool[] Enabled(params string[] ids) { return ids.Select(Host.Enabled).ToArray(); }
         public Word.InlineShape Shape(int i) { return Host.Word.ActiveDocument.InlineShapes.Item(i); }
