@@ -279,6 +279,10 @@ namespace ConfiguratorTests
                 app.Click("buttonApply");
                 Assert.Equal("You do not have permission to change the settings.", App.Answer(DialogResult.OK));
                 Assert.Equal(0, Options.m_intOpts[OptionsValue.optWordDate]);
+                // OK closes without writing.
+                app.Click("buttonOK");
+                app.Ended();
+                Assert.Equal(0, Options.m_intOpts[OptionsValue.optWordDate]);
             }
         }
     

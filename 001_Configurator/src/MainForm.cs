@@ -36,10 +36,12 @@ namespace Configurator
         // return true if user is satisfied
         private bool Apply()
         {
-            // In read-only mode Apply throws rather than returning false, so callers on this path
-            // get an exception.
+            // In read-only mode nothing is written: the user is told so and Apply returns false.
             if (Program.ReadOnly)
-                throw new Exception(Properties.Resources.ConfigNoPermissions);
+            {
+                MessageBoxEx.Show(this, Properties.Resources.ConfigNoPermissions, Program.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
             
             // The selected page is applied first so that its failure stops the sequence before
             // other pages. Any() stops at the first page whose Apply returns false, so later pages
@@ -212,7 +214,8 @@ namespace Configurator
         }
         private void buttonOK_Click(object sender, EventArgs e)
         {
-            if (!Apply())
+            // In read-only mode OK closes as Cancel does, with nothing to apply.
+            if (!Program.ReadOnly && !Apply())
                 return;
 
             DialogResult = DialogResult.OK;

@@ -420,7 +420,7 @@ namespace Configurator
                     return false;
                 }
             }
-            catch { }
+            catch { return false; }
             return true;
         }
 

@@ -227,6 +227,7 @@ namespace Configurator
                 // associated with the file type.
                 proc.StartInfo.Verb = "open";
                 proc.Start();
+                proc.Dispose();
             }
             catch (Exception ex)
             {

@@ -174,12 +174,14 @@ namespace Configurator
 		private void buttonAddKey_Click(object sender, System.EventArgs e)
 		{
 			int iLine = GetSelectedLine();
+			if (iLine < 0)
+				return;
 
-			SetHotKey oSetHotKey = new SetHotKey(m_CurrOptions, LineToAction(iLine));
 			// On cancel the grid is left untouched, because the dialog result alone decides
 			// whether to refresh.
-			if (oSetHotKey.ShowDialog() != System.Windows.Forms.DialogResult.OK)
-				return;
+			using (SetHotKey oSetHotKey = new SetHotKey(m_CurrOptions, LineToAction(iLine)))
+				if (oSetHotKey.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+					return;
 
 			UpdateKeyNameInGrid(iLine);
 			dataGridViewHotKeys_CurrentCellChanged(null, null);
