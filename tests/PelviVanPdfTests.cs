@@ -231,6 +231,62 @@ namespace PelviVanTests
             }
         }
 
+        /// <summary>
+        /// The PDF job's last step on a PDF as Acrobat may write it: one play control's picture (a form
+        /// painted at 100, 700) flipped with the page, inside an optional-content layer, or untagged.
+        /// Each play button must cover its picture (left, bottom); an untagged PDF gets none.
+        /// </summary>
+        [Theory]
+        [InlineData("flipped", 100, 126)]
+        [InlineData("layer", 100, 700)]
+        [InlineData("untagged", 0, 0)]
+        public void PostProcessPdf_OtherPageForms_PutEachButtonOverItsControl(string kind, float left, float bottom)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "pdf" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string input = Path.Combine(dir, "in.PDF"), output = Path.Combine(dir, "out.PDF"), media = Path.Combine(dir, "out.WMV");
+                File.WriteAllBytes(media, new byte[100]);
+                var document = new iTextSharp.text.Document(iTextSharp.text.PageSize.A4);
+                using (var stream = new FileStream(input, FileMode.Create))
+                {
+                    PdfWriter writer = PdfWriter.GetInstance(document, stream);
+                    if (kind != "untagged") writer.SetTagged();
+                    document.Open();
+                    PdfContentByte cb = writer.DirectContent;
+                    PdfTemplate picture = cb.CreateTemplate(16, 16);
+                    picture.Rectangle(0, 0, 16, 16);
+                    picture.Fill();
+                    if (kind == "flipped") cb.ConcatCtm(1, 0, 0, -1, 0, 842);
+                    if (kind == "layer") cb.BeginLayer(new PdfLayer("Notes", writer));
+                    if (kind != "untagged")
+                    {
+                        var figure = new PdfStructureElement(new PdfStructureElement(writer.StructureTreeRoot, PdfName.Document), new PdfName("Figure"));
+                        figure.Put(PdfName.Alt, new PdfString(Globals.InlineButtonGUID + "0"));
+                        cb.BeginMarkedContentSequence(figure);
+                    }
+                    cb.AddTemplate(picture, 100, 700);
+                    if (kind != "untagged") cb.EndMarkedContentSequence();
+                    if (kind == "layer") cb.EndLayer();
+                    document.Close();
+                }
+                var shapes = new Dictionary<int, PdfButtonInfo> { { 0, new PdfButtonInfo { seconds = 1.5, name = "Opening" } } };
+                new PdfContentUpdater().Process(input, output, media, true, false, shapes, null, new StringBuilder());
+
+                var reader = new PdfReader(output);
+                var rects = (reader.GetPageN(1).GetAsArray(PdfName.Annots) ?? new PdfArray()).ArrayList.Select(o => (PdfDictionary)PdfReader.GetPdfObject(o))
+                    .Where(a => PdfName.Widget.Equals(a.GetAsName(PdfName.Subtype))).Select(a => PdfReader.GetNormalizedRectangle(a.GetAsArray(PdfName.Rect)))
+                    .Select(r => r.Left + " " + r.Bottom + " " + r.Right + " " + r.Top).ToArray();
+                reader.Close();
+                Assert.Equal(kind == "untagged" ? new string[0] : new[] { left + " " + bottom + " " + (left + 16) + " " + (bottom + 16) }, rects);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
         [Fact]
         public void ExportPdf_CancelDuringConversion_RemovesTheOutput()
         {

@@ -430,6 +430,12 @@ namespace PelviVan
 			LogFunc( "");
 			_logPdf.LogPdfObject( dictCatlRoot, "PDF Catalog/StructTreeRoot: ", "", 3);
 			NorvaLia.LogPDF.CommentsAboutPdf();
+			// An untagged PDF has no structure tree: no control comes from it, and the pages are
+			// processed without markers.
+			if( null == dictCatlRoot)
+			{
+				return;
+			}
 		           
 			PdfDictionary dictParentTree = dictCatlRoot.GetAsDict(PdfName.Parenttree);
 			LogFunc( "");
@@ -594,7 +600,8 @@ namespace PelviVan
 			float f = ((PdfNumber)ops[5]).FloatValue;
 
 			Matrix m = new Matrix(a, b, c, d, e, f);
-			TopGS.ctm.Multiply(m, MatrixOrder.Append);
+			// "cm" concatenates before the current matrix: the new one maps into the old user space.
+			TopGS.ctm.Multiply(m, MatrixOrder.Prepend);
 		}
 
 		public void ProcessGraphicsStateResource(IList<PdfObject> ops)
@@ -607,7 +614,15 @@ namespace PelviVan
 		/// </summary>
 		public void BeginMarkedContent(IList<PdfObject> ops)
 		{
-			PdfNumber id = ((PdfDictionary) ops[1]).GetAsNumber( PdfName.Mcid);
+			// The property list is inline or, as for optional content, named in the page's
+			// Properties resources.
+			PdfDictionary dictProps = ops[1] as PdfDictionary;
+			if( null == dictProps)
+			{
+				PdfDictionary dictPageProps = _pageDict.GetAsDict( PdfName.Resources).GetAsDict( PdfName.Properties);
+				dictProps = null == dictPageProps ? null : dictPageProps.GetAsDict( ops[1] as PdfName);
+			}
+			PdfNumber id = null == dictProps ? null : dictProps.GetAsNumber( PdfName.Mcid);
 			_sAddInfoForLog += " MCID=" + NorvaLia.EZ_Std.ObjForPrint( id);
 			if( null != id)
 			{
