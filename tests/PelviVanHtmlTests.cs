@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -185,6 +186,24 @@ namespace PelviVanTests
             int layout = (int)AppDomain.CurrentDomain.GetData("layout");
             using (var job = new HtmlExportJob())
                 Out(job.Export(), job.ButtonSeeks(layout), layout < 2 ? job.Markers() : null, job.OutFiles());
+        }
+
+        [Fact]
+        public void ExportHtml_VerticalScriptLayoutUnderCommaCulture_WritesPositionsWithAPoint()
+        {
+            object[] r;
+            using (RegRestore.Settings(Options.GetSettingsRootRegKey(), OptionsValue.HtmlExportOldActiveX).Set(1))
+                r = InDomain(ExportUnderCommaCulture, 1);
+            Assert.Equal("The document was exported to HTML.", r[0]);
+            Assert.Equal(new[] { "Start position: 0.100", "Opening: 1.500", "Vote: 4.000" }, r[1]);
+        }
+
+        static void ExportUnderCommaCulture()
+        {
+            // The export runs on the progress form's worker thread, which takes the domain's default culture.
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            using (var job = new HtmlExportJob())
+                Out(job.Export(), Regex.Matches(job.Read(".HTML"), @"\[""(.*?)"", \d+, (.*?)\]").Cast<Match>().Select(m => m.Groups[1].Value + ": " + m.Groups[2].Value).ToArray());
         }
 
         [Fact]

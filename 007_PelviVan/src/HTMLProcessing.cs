@@ -326,9 +326,9 @@ namespace PelviVan {
             // Add doctype in a case of MS Word html removed it
             Match mDocType = Regex.Match(sHTML_export_template, @"^\s*(.+?)\s*$", RegexOptions.Multiline);
             string sDocType = mDocType.Groups[1].Captures[0].Value;
-            // Only one leading whitespace character is allowed before the doctype here; any other
-            // prefix makes the doctype be added again.
-            mDocType = Regex.Match(sAll, @"^\s" + StringAsSearchTemplate(sDocType));
+            // Only whitespace may come before the doctype here; any other prefix makes the doctype
+            // be added again.
+            mDocType = Regex.Match(sAll, @"^\s*" + StringAsSearchTemplate(sDocType));
             if (!mDocType.Success) {
                 sAll = sAll.Insert(0, sDocType + "\r\n");
             }
@@ -511,7 +511,7 @@ namespace PelviVan {
                     if (!item.IsBefore && !item.IsAfter) {
                         sMarkersList = sMarkersList + "<li><a href=\"javascript:StartMeUp(" + item._iRealIndex.ToString() + ");\">" + WebUtility.HtmlEncode(FormatCaption(item.Name, item.Time)) + "</a></li>\r\n";
                         if (!string.IsNullOrEmpty(sMarkersArray)) sMarkersArray += ",\r\n";
-                        sMarkersArray += string.Format("[\"{0}\", {1}, {2:F3}]", JsStringEncode(FormatCaption(item.Name, item.Time)), item._iRealIndex, item.Pos);
+                        sMarkersArray += string.Format(CultureInfo.InvariantCulture, "[\"{0}\", {1}, {2:F3}]", JsStringEncode(FormatCaption(item.Name, item.Time)), item._iRealIndex, item.Pos);
                     }
                 }
                 // The footer is added whenever the list is not empty, even when every entry is a
