@@ -788,12 +788,12 @@ namespace PelviVan
                 else
                 {
                     // restore from registry
+                    // Position is stored as an int and cast back to MsoBarPosition when read. It
+                    // is applied first, since setting it relocates the bar; Top, Left and RowIndex follow.
+                    m_commandBar.Position = (Office.MsoBarPosition)ReadValue(key, c_RegistryPosVal, Convert.ToInt32(m_commandBar.Position));
                     m_commandBar.Top = ReadValue(key, c_RegistryTopVal, m_commandBar.Top);
                     m_commandBar.Left = ReadValue(key, c_RegistryLeftVal, m_commandBar.Left);
                     m_commandBar.RowIndex = ReadValue(key, c_RegistryRowVal, m_commandBar.RowIndex);
-                    // Position is stored as an int and cast back to MsoBarPosition when read. It
-                    // is applied last, after Top, Left and RowIndex.
-                    m_commandBar.Position = (Office.MsoBarPosition)ReadValue(key, c_RegistryPosVal, Convert.ToInt32(m_commandBar.Position));
                 }
             }
         }

@@ -139,7 +139,11 @@ namespace PelviVan
 				}
 
 				m_applicationObject = null;
-				// Only drops the reference; the timer is not stopped here.
+				// The timer stops with the add-in; OnLoad makes a new one.
+				if (m_timer != null)
+				{
+					m_timer.Dispose();
+				}
 				m_timer = null;
 				m_ribbonUI = null;
 			}

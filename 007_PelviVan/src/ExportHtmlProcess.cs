@@ -109,6 +109,8 @@ namespace PelviVan
                 form._params.IsError = true;
                 form._params.Error = ex.Message;
             }
+            // The closed dialog is released; its params stay readable below.
+            form.Dispose();
 
             // IsError starts as true in ProgressHtmlParams, so this branch is taken unless the
             // dialog explicitly clears it on success.

@@ -100,6 +100,7 @@ namespace PelviVan
         ProgressPdfForm form = new ProgressPdfForm();
         form._params = sp;
         form.ShowDialog();
+        form.Dispose();
         // Cancellation is checked before TryOtherAlgorithm, so a cancelled run never offers the
         // configurator.
         if(form._params.Cancelled || form._params.IsError)
