@@ -161,6 +161,18 @@ namespace NorvaLiaTests
             actions2.LoadFromFile(file);
             Assert.Equal(groups.SaveToString(true), groups2.SaveToString(true));
             Assert.Equal(actions.SaveToString(), actions2.SaveToString());
+
+            // Appending to that file replaces the groups and actions it holds; a missing file fails.
+            actions.Add(new NorvaLia.Action("Recess"));
+            Assert.True(groups.AppendToFile(file));
+            Assert.True(actions.AppendToFile(file));
+            var groups3 = new DeputiesList();
+            var actions3 = new ActionList();
+            groups3.LoadFromFile(file);
+            Assert.True(actions3.LoadFromFile(file));
+            Assert.Equal(groups.SaveToString(true), groups3.SaveToString(true));
+            Assert.Equal(actions.SaveToString(), actions3.SaveToString());
+            Assert.False(groups.AppendToFile(file + ".missing"));
             Assert.True(actions2.SaveToFile(file));
             Assert.True(actions2.LoadFromFile(file));
             Assert.Equal(4, actions2.Count);

@@ -416,9 +416,9 @@ namespace NorvaLia
             if (!isNew)
             {
                 //Remove old group nodes if need
-                foreach (XmlNode indNode in xmlDoc.SelectNodes(XmlDocumentEx.NodeGroup))                
+                foreach (XmlNode indNode in n_root.SelectNodes(XmlDocumentEx.NodeGroup))                
                 {
-                    xmlDoc.RemoveChild(indNode);
+                    n_root.RemoveChild(indNode);
                 }
             }
 
@@ -596,9 +596,9 @@ namespace NorvaLia
 			}
 			catch (Exception)
 			{
+				return false;
 			}
-			// A failure to load the file is swallowed and still reports success; only a failed
-			// save returns false.
+			// A failure to load or fill the file returns false, as a failed save does.
 			return true;
 		}
 
@@ -781,8 +781,11 @@ namespace NorvaLia
 			{
 				XmlDocumentEx	xmlDoc	= new XmlDocumentEx();
 				xmlDoc.Load(file);
-				GenerateXML(xmlDoc, false);
-				return true;
+				if (GenerateXML(xmlDoc, false))
+				{
+					xmlDoc.Save(file);
+					return true;
+				}
 			}
 			catch (Exception)
 			{
@@ -860,11 +863,10 @@ namespace NorvaLia
 			}
 			else
 			{//Remove old action nodes if need
-				// As in the group list, this selects ActionsDep nodes from the document node, not
-				// from under Root.
-				foreach (XmlNode indNode in xml.SelectNodes(XmlDocumentEx.NodeActions))
+				// As in the group list, the ActionsDep nodes under Root are removed.
+				foreach (XmlNode indNode in xml.SelectNodes("Root/" + XmlDocumentEx.NodeActions))
 				{
-					xml.RemoveChild(indNode);
+					indNode.ParentNode.RemoveChild(indNode);
 				}
 			}
 
@@ -886,8 +888,8 @@ namespace NorvaLia
 				item_node.AppendChild(n_name);
 				actions_node.AppendChild(item_node);
 			}
-			// The return value is false even after the nodes are built; callers here ignore it.
-			return false;
+			// True once the nodes are built; false only without a Root element.
+			return true;
 		}
 
 		/// <summary>
