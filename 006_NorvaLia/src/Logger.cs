@@ -392,9 +392,8 @@ namespace NorvaLia
             }
             catch (Exception e)
             {
-                // Used as a format string, so text with braces in the exception message can itself
-                // throw here.
-                sbReturning.AppendFormat (e.ToString ());
+                // Appended as plain text, so braces in the exception message are kept as they are.
+                sbReturning.Append (e.ToString ());
                 sbReturning.AppendLine ();
             }
             return sbReturning.ToString ();
