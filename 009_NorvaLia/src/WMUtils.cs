@@ -62,13 +62,13 @@ namespace NorvaLia
             int GetAttributeCount([In] short wStreamNum, out short pcAttributes);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int GetAttributeByIndex([In] short wIndex, ref short pwStreamNum, [Out] StringBuilder pwszName, ref short pcchNameLen, out AttrDataType pType, out byte[] pValue, ref short pcbLength);
+            int GetAttributeByIndex([In] short wIndex, ref short pwStreamNum, [Out] StringBuilder pwszName, ref short pcchNameLen, out AttrDataType pType, [Out, MarshalAs(UnmanagedType.LPArray)] byte[] pValue, ref short pcbLength);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
             int GetAttributeByName([In, Out] ref short pwStreamNum, [In] string pszName, out AttrDataType pType, IntPtr pValue, [In, Out] ref short pcbLength);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int SetAttribute([In] short wStreamNum, [In] string pszName, [In] AttrDataType Type, [In] byte[] pValue, [In] short cbLength);
+            int SetAttribute([In] short wStreamNum, [In] string pszName, [In] AttrDataType Type, [In, MarshalAs(UnmanagedType.LPArray)] byte[] pValue, [In] short cbLength);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
             int GetMarkerCount(out short pcMarkers);
@@ -165,10 +165,11 @@ namespace NorvaLia
         {
             /// <summary>
             /// The hr argument is marshalled as an error code so a failed status is seen as its raw
-            /// HRESULT.
+            /// HRESULT. pValue points to the native value of type dwType, whose length follows from
+            /// that type, so it is taken as a raw pointer.
             /// </summary>
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            new int OnStatus([In] int Status, [In, MarshalAs(UnmanagedType.Error)] int hr, [In] AttrDataType dwType, [In] byte[] pValue, [In] IntPtr pvContext);
+            new int OnStatus([In] int Status, [In, MarshalAs(UnmanagedType.Error)] int hr, [In] AttrDataType dwType, [In] IntPtr pValue, [In] IntPtr pvContext);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
             int OnSample([In] int dwOutputNum, [In] long cnsSampleTime, [In] long cnsSampleDuration, [In] int dwFlags, [In] INSSBuffer pSample, [In] IntPtr pvContext);
@@ -178,7 +179,7 @@ namespace NorvaLia
         public interface IWMStatusCallback
         {
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int OnStatus([In] int Status, [In, MarshalAs(UnmanagedType.Error)] int hr, [In] AttrDataType dwType, [In] byte[] pValue, [In] IntPtr pvContext);
+            int OnStatus([In] int Status, [In, MarshalAs(UnmanagedType.Error)] int hr, [In] AttrDataType dwType, [In] IntPtr pValue, [In] IntPtr pvContext);
         }
 
         /// <summary>
@@ -209,7 +210,7 @@ namespace NorvaLia
             int GetNextSample([In] short wStreamNum, out INSSBuffer ppSample, out long pcnsSampleTime, out long pcnsDuration, out int pdwFlags, out int pdwOutputNum, out short pwStreamNum);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int SetStreamsSelected([In] short cStreamCount, [In] short[] pwStreamNumbers, [In] IntPtr pSelection);
+            int SetStreamsSelected([In] short cStreamCount, [In, MarshalAs(UnmanagedType.LPArray)] short[] pwStreamNumbers, [In] IntPtr pSelection);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
             int GetStreamSelected([In] short wStreamNum, out IntPtr pSelection);
@@ -221,10 +222,10 @@ namespace NorvaLia
             int GetReadStreamSamples([In] short wStreamNum, [MarshalAs(UnmanagedType.Bool)] out bool pfCompressed);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int GetOutputSetting([In] int dwOutputNum, [In] string pszName, out AttrDataType pType, out byte[] pValue, ref short pcbLength);
+            int GetOutputSetting([In] int dwOutputNum, [In] string pszName, out AttrDataType pType, [Out, MarshalAs(UnmanagedType.LPArray)] byte[] pValue, ref short pcbLength);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
-            int SetOutputSetting([In] int dwOutputNum, [In] string pszName, [In] AttrDataType Type, [In] byte[] pValue, [In] short cbLength);
+            int SetOutputSetting([In] int dwOutputNum, [In] string pszName, [In] AttrDataType Type, [In, MarshalAs(UnmanagedType.LPArray)] byte[] pValue, [In] short cbLength);
 
             [MethodImpl(MethodImplOptions.PreserveSig)]
             int GetOutputCount(out int pcOutputs);
