@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using iTextSharp.text.pdf;
 using NorvaLia;
 using Xunit;
@@ -98,6 +99,24 @@ namespace NorvaLiaTests
             Assert.Equal("0:0", _progress.First());
             Assert.Contains("1:100", _progress);
             Assert.Equal("2:0", _progress.Last());
+        }
+
+        [Fact]
+        public void CallersCultureIsKeptWhileTheScriptUsesEnUs()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
+            try
+            {
+                var r = Convert(Head + @"\pard Vote " + PlayCtrl + @"\par}", true, false, 0);
+
+                Assert.Contains("time: 12.5", Js(Annots(r, 1, PdfName.Widget).Single()));
+                Assert.Equal("fr-FR", Thread.CurrentThread.CurrentCulture.Name);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

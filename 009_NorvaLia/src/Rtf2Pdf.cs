@@ -92,10 +92,18 @@ namespace NorvaLia
             // Forces the en-US culture before conversion so values formatted into the player
             // script, such as TotalSeconds, use '.' as the decimal separator whatever the user's
             // regional settings. The culture is logged first so the original settings can be
-            // compared.
+            // compared. The caller's culture is restored afterwards, also when the conversion fails.
+            CultureInfo callerCulture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US", false);
 
-            ConvertRtfToPdf(txtFile, wmFile, pdfFile, IsEmbedded);
+            try
+            {
+                ConvertRtfToPdf(txtFile, wmFile, pdfFile, IsEmbedded);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = callerCulture;
+            }
         }
         
         [ComVisible(false)]
