@@ -120,6 +120,20 @@ namespace NorvaLiaTests
         }
 
         [Fact]
+        public void PictureKeepsItsPlaceAfterTheTableAndTextBeforeIt()
+        {
+            string picture = Png.Replace(@"\picw4", @"\picscalex2500\picscaley5000\picw4"); // 100 x 100 pt
+            Convert(Head + @"\trowd\cellx3000\pard\intbl A\cell\row\pard " + picture + " Before " + picture + @" After\par}");
+            var top = Regex.Matches(PelviVanTests.HtmlExportJob.Run("pdftotext", "-bbox " + Path.Combine(_dir, "doc.pdf") + " -"),
+                    @"yMin=""([\d.]+)"".*>(\w+)</word>").Cast<Match>()
+                .ToDictionary(m => m.Groups[2].Value, m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture));
+
+            Assert.True(top["A"] < 1134 / 20.5714f + 50, "the table comes first");
+            Assert.True(top["Before"] - top["A"] > 100, "a picture between the table and the text after it");
+            Assert.True(top["After"] - top["Before"] > 100, "a picture between the text before and after it");
+        }
+
+        [Fact]
         public void ParagraphAlignment()
         {
             string words = string.Concat(Enumerable.Repeat("justified words ", 40));

@@ -319,7 +319,10 @@ namespace NorvaLia
 				}
 				else
 				{
-					this._pdfDoc.Add(img);
+					// Outside a table the pending table is emitted first and the picture follows
+					// the paragraph's text so far.
+					this._tableInfo.FinishTable(_pdfWriter, _pdfDoc, this._rtfState.TableProps);
+					this._paraLast.Add(img);
 				}
 			}
 		}
