@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -213,6 +214,41 @@ namespace NorvaLiaTests
             Assert.Contains("time: 12.5", scripts[1]);
             Assert.Contains("after the end", scripts[2]);
             Assert.Equal(scripts, Outline(r).Skip(1).Select(o => Js(o).Replace("this.pageNum=0;\n", "")));
+        }
+
+        static object ParseDocket(params string[] lines)
+        {
+            var reader = new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes(string.Join("\n", lines.Skip(1)))));
+            try
+            {
+                return typeof(Rtf2Pdf).Assembly.GetType("NorvaLia.Docket").GetMethod("Parse").Invoke(null, new object[] { reader, lines[0], 0 });
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        static object Prop(object o, string name) => o.GetType().GetProperty(name).GetValue(o);
+
+        [Fact]
+        public void DocketHeaderEndsAtADateOnlyBookmarkOfAnyYear()
+        {
+            var docket = ParseDocket("10:00 ~ 2009-03-05", "Docket No.: 12", "Judge: Smith", "2009-03-05");
+            var bookmark = ((System.Collections.IList)Prop(docket, "ManualBookmarks")).Cast<object>().Single();
+
+            Assert.Equal(" 12", Prop(docket, "Number"));
+            Assert.Equal(1, ((System.Collections.IList)Prop(docket, "Persons")).Count);
+            Assert.True((bool)Prop(bookmark, "IsDateOnly"));
+            Assert.Equal(new DateTime(2009, 3, 5), Prop(bookmark, "Date"));
+        }
+
+        [Fact]
+        public void EmptyDocketHeaderLineIsAParseError()
+        {
+            var ex = Assert.ThrowsAny<Exception>(() => ParseDocket("10:00 ~ 2009-03-05", "Docket No.: 12", "", "Judge: Smith"));
+
+            Assert.Equal(unchecked((int)0xE0000004), ex.HResult);
         }
 
         [Fact]

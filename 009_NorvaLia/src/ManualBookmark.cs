@@ -62,9 +62,10 @@ namespace NorvaLia
     /// <returns></returns>
     public static bool IsManualBookmark(string line)
     {
-      // A leading tab marks a bookmark; a line containing "2007" counts as a date-only bookmark
-      // line. Throws on an empty line because line[0] is read unguarded.
-      return line[0] == '\t' || (line.IndexOf("2007") >= 0);
+      // A leading tab marks a bookmark; a line that is a date as a whole counts as a date-only
+      // bookmark line, as Parse reads it. An empty line is neither.
+      DateTime date;
+      return (line.Length > 0 && line[0] == '\t') || DateTime.TryParse(line, out date);
     }
 
     /// <summary>
