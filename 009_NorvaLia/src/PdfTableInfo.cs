@@ -81,7 +81,7 @@ namespace NorvaLia
 						 tableProps.CellInfo[i].BorderWidthLeft == tableProps.CellInfo[i].BorderWidthRight &&
 						 tableProps.CellInfo[i].BorderWidthTop == tableProps.CellInfo[i].BorderWidthLeft)
 					{
-						_currentRow[i].BorderWidth = tableProps.CellInfo[i].BorderWidth;
+						_currentRow[i].BorderWidth = tableProps.CellInfo[i].BorderWidthTop;
 					}
 					else
 					{

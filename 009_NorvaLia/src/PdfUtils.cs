@@ -25,6 +25,7 @@ namespace NorvaLia
       }
       System.IO.MemoryStream ms = new System.IO.MemoryStream();
       bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+      bmp.Dispose();
       return Image.GetInstance(ms.ToArray());
     }
   }

@@ -37,6 +37,8 @@ namespace NorvaLia
 
 			int res = 0;
 			string tempFile = string.Empty;
+			IStorage storage = null;
+			CALRAFENPlayCtrl ctrl = null;
 
 			try
 			{
@@ -76,7 +78,6 @@ namespace NorvaLia
 					return false;
 
                 // Use system to load the storage from disk
-                IStorage storage;
                 // The storage API opens a file by name, which is why the bytes are dumped to disk
                 // first.
                 res=StgOpenStorage(tempFile, IntPtr.Zero,
@@ -88,7 +89,6 @@ namespace NorvaLia
                 Guid guid = System.Runtime.InteropServices.Marshal.GenerateGuidForType(typeof(CALRAFENPlayCtrl));
 
                 // Load data object from the storage
-                CALRAFENPlayCtrl ctrl;
                 res = OleLoad(storage, ref guid, IntPtr.Zero, out ctrl);
                 if (res >= 0)
                 {
@@ -98,22 +98,29 @@ namespace NorvaLia
                     // DateTime.
                     _time = DateTime.FromFileTimeUtc((long)_filetime);
                 }
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(storage);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(ctrl);
 			}
 			catch(Exception)
 			{
-				// Falls through so the temp file is still deleted; Init returns false.
+				// Init returns false; the block below still releases and deletes.
 				res = -1;
 			}
+			finally
+			{
+				// Every way out, early returns included, releases what was loaded (the storage
+				// before its file is deleted) and deletes the temp file.
+				if (storage != null)
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(storage);
+				if (ctrl != null)
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(ctrl);
 
-			// Failing to delete the temp file is ignored so it cannot change the result.
-			try
-			{
-				File.Delete(tempFile);
-			}
-			catch(Exception)
-			{
+				// Failing to delete the temp file is ignored so it cannot change the result.
+				try
+				{
+					File.Delete(tempFile);
+				}
+				catch(Exception)
+				{
+				}
 			}
 
 			// True only when the object loaded; otherwise Name stays empty and Time keeps its

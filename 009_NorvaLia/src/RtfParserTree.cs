@@ -94,31 +94,40 @@ namespace NorvaLia
 
 			_pdfDoc = new Document();
 			FileStream fs = new FileStream(_pdfFN, FileMode.Create);
-			_pdfWriter = PdfWriter.GetInstance(_pdfDoc, fs);
-			_pdfWriter.PdfVersion = PdfWriter.VERSION_1_5;
-			_pdfWriter.PageEvent = this;
+			try
+			{
+				_pdfWriter = PdfWriter.GetInstance(_pdfDoc, fs);
+				_pdfWriter.PdfVersion = PdfWriter.VERSION_1_5;
+				_pdfWriter.PageEvent = this;
 				
-			_creator = creator;
-			_header = true;
+				_creator = creator;
+				_header = true;
 
-			_states.Clear();
-			_rtfState = new RtfState();
+				_states.Clear();
+				_rtfState = new RtfState();
 
-			_paraLast = new Paragraph();
+				_paraLast = new Paragraph();
 
-			_rtfColors = _rtfTree.GetColorTable();
-			_rtfFonts = GetFontTable(_rtfTree);
+				_rtfColors = _rtfTree.GetColorTable();
+				_rtfFonts = GetFontTable(_rtfTree);
 
-			RtfTreeToPdf(_rtfTree.RootNode);
-			AddParagraph();
-			_tableInfo.FinishTable(_pdfWriter, _pdfDoc, this._rtfState.TableProps);
+				RtfTreeToPdf(_rtfTree.RootNode);
+				AddParagraph();
+				_tableInfo.FinishTable(_pdfWriter, _pdfDoc, this._rtfState.TableProps);
 
-			if (_IsEmbedded)
-				AddMovieInternal(_pdfWriter, _wmFN, "myClip", "myScreen");
-			else
-				AddMovieExternal(_pdfWriter, _wmFN, "myClip", "myScreen");
+				if (_IsEmbedded)
+					AddMovieInternal(_pdfWriter, _wmFN, "myClip", "myScreen");
+				else
+					AddMovieExternal(_pdfWriter, _wmFN, "myClip", "myScreen");
 
-			_pdfDoc.Close();
+				_pdfDoc.Close();
+			}
+			finally
+			{
+				// A conversion that fails leaves the document unclosed, so its file is closed here;
+				// after Close it is closed already.
+				fs.Close();
+			}
 			_pdfWriter.PageEvent = null;
 
 			return 0;
@@ -483,15 +492,21 @@ namespace NorvaLia
 
 				System.Drawing.Font font = new System.Drawing.Font("Arial", size);
 				SizeF textSize = g.MeasureString("Lost Object", font, width * 3, format);
+				font.Dispose();
 				if ((textSize.Width < width * 3) && (textSize.Height < height * 3))
 				{
 					break;
 				}
 			}
 			System.Drawing.Font fnt = new System.Drawing.Font("Arial", fontSize);
-			g.DrawString("Lost Object", fnt, new SolidBrush(Color.Black), new RectangleF(0, 0, width * 3, height * 3), format);
+			g.DrawString("Lost Object", fnt, Brushes.Black, new RectangleF(0, 0, width * 3, height * 3), format);
 
 			Image img2 = PdfUtils.GetImage(bmp, Color.White);
+			// The picture is in img2 now, so the drawing objects are released.
+			fnt.Dispose();
+			format.Dispose();
+			g.Dispose();
+			bmp.Dispose();
 			img2.BorderWidth = 1;
 			// A border value of 15 sets all four sides: top, bottom, left and right.
 			img2.Border = 15;
@@ -707,6 +722,7 @@ namespace NorvaLia
 			hr = pReader.Open(_wmFN);
 			if (hr < 0)
 			{
+				Marshal.ReleaseComObject(pReader);
 				return hr;
 			}
 
@@ -766,6 +782,9 @@ namespace NorvaLia
 			finally
 			{
 				valueGCHandle.Free();
+				// The value is read, so the reader closes its file and is released.
+				pReader.Close();
+				Marshal.ReleaseComObject(pReader);
 			}
 
 			// The duration attribute is given in 100-nanosecond units, which matches TimeSpan

@@ -354,9 +354,9 @@ namespace NorvaLia
                 }
             }
             RtfTreeNode parameter = sibling.NextSibling;
-            // The next keyword is taken as the width in twips; e.g. 20 twips gives 1 PDF point,
-            // which overrides the style's width, even a zero width.
-            if (null != parameter  &&  RtfNodeType.Keyword == parameter.NodeType)
+            // A brdrw keyword after the style gives the width in twips; e.g. 20 twips gives 1 PDF
+            // point, which overrides the style's width, even a zero width.
+            if (null != parameter  &&  RtfNodeType.Keyword == parameter.NodeType  &&  "brdrw" == parameter.NodeKey)
             {
                 bwidth = PdfUtils.TwipsToPdf(parameter.Parameter);
             }
@@ -383,9 +383,9 @@ namespace NorvaLia
                     break;
                 }
             }
-            // Setting BorderWidth after the single side also sets all four sides to this width, so
-            // the last border parsed wins for the whole cell.
-            cell.BorderWidth = bwidth;
+            // Sides that the cell does not define fall back to BorderWidth, so it is cleared: they
+            // get no border, and each defined side keeps its own width.
+            cell.BorderWidth = 0f;
         }
 
         /// <summary>
