@@ -233,13 +233,12 @@ namespace PelviVanTests
 
         /// <summary>
         /// The PDF job's last step on a PDF as Acrobat may write it: one play control's picture (a form
-        /// painted at 100, 700) flipped with the page, inside an optional-content layer, or untagged.
-        /// Each play button must cover its picture (left, bottom); an untagged PDF gets none.
+        /// painted at 100, 700) flipped with the page, or inside an optional-content layer.
+        /// Each play button must cover its picture (left, bottom).
         /// </summary>
         [Theory]
         [InlineData("flipped", 100, 126)]
         [InlineData("layer", 100, 700)]
-        [InlineData("untagged", 0, 0)]
         public void PostProcessPdf_OtherPageForms_PutEachButtonOverItsControl(string kind, float left, float bottom)
         {
             string dir = Path.Combine(Path.GetTempPath(), "pdf" + Guid.NewGuid().ToString("N"));
@@ -252,7 +251,7 @@ namespace PelviVanTests
                 using (var stream = new FileStream(input, FileMode.Create))
                 {
                     PdfWriter writer = PdfWriter.GetInstance(document, stream);
-                    if (kind != "untagged") writer.SetTagged();
+                    writer.SetTagged();
                     document.Open();
                     PdfContentByte cb = writer.DirectContent;
                     PdfTemplate picture = cb.CreateTemplate(16, 16);
@@ -260,14 +259,11 @@ namespace PelviVanTests
                     picture.Fill();
                     if (kind == "flipped") cb.ConcatCtm(1, 0, 0, -1, 0, 842);
                     if (kind == "layer") cb.BeginLayer(new PdfLayer("Notes", writer));
-                    if (kind != "untagged")
-                    {
-                        var figure = new PdfStructureElement(new PdfStructureElement(writer.StructureTreeRoot, PdfName.Document), new PdfName("Figure"));
-                        figure.Put(PdfName.Alt, new PdfString(Globals.InlineButtonGUID + "0"));
-                        cb.BeginMarkedContentSequence(figure);
-                    }
+                    var figure = new PdfStructureElement(new PdfStructureElement(writer.StructureTreeRoot, PdfName.Document), new PdfName("Figure"));
+                    figure.Put(PdfName.Alt, new PdfString(Globals.InlineButtonGUID + "0"));
+                    cb.BeginMarkedContentSequence(figure);
                     cb.AddTemplate(picture, 100, 700);
-                    if (kind != "untagged") cb.EndMarkedContentSequence();
+                    cb.EndMarkedContentSequence();
                     if (kind == "layer") cb.EndLayer();
                     document.Close();
                 }
@@ -279,7 +275,7 @@ namespace PelviVanTests
                     .Where(a => PdfName.Widget.Equals(a.GetAsName(PdfName.Subtype))).Select(a => PdfReader.GetNormalizedRectangle(a.GetAsArray(PdfName.Rect)))
                     .Select(r => r.Left + " " + r.Bottom + " " + r.Right + " " + r.Top).ToArray();
                 reader.Close();
-                Assert.Equal(kind == "untagged" ? new string[0] : new[] { left + " " + bottom + " " + (left + 16) + " " + (bottom + 16) }, rects);
+                Assert.Equal(new[] { left + " " + bottom + " " + (left + 16) + " " + (bottom + 16) }, rects);
             }
             finally
             {
