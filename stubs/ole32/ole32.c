@@ -31,7 +31,7 @@ typedef struct { uint32_t d1; uint16_t d2, d3; uint8_t d4[8]; } GUID;
 static const GUID IID_IUnknown = { 0x00000000, 0, 0, { 0xC0, 0, 0, 0, 0, 0, 0, 0x46 } };
 static const GUID IID_IDispatch = { 0x00020400, 0, 0, { 0xC0, 0, 0, 0, 0, 0, 0, 0x46 } };
 static const GUID IID_IStorage = { 0x0000000B, 0, 0, { 0xC0, 0, 0, 0, 0, 0, 0, 0x46 } };
-/* The play control's class and its interface IHCPlayControl (008_WelroRex). */
+/* The play control's class and its interface IHCPlayControl (WelroRex). */
 static const GUID CLSID_PlayCtrl = { 0xA0418111, 0xCD85, 0x4969, { 0x83, 0x85, 0x29, 0x7E, 0xC9, 0xEB, 0xB3, 0xA8 } };
 static const GUID IID_IHCPlayControl = { 0x4A74238C, 0xD8C8, 0x459B, { 0xA4, 0x83, 0x11, 0xEB, 0xC6, 0xA6, 0x3C, 0x72 } };
 
