@@ -96,7 +96,7 @@ namespace AdobePDFMakerForOffice
                 0x33, 0x4a, 0x20, 0xdf, 0x1f,0xb7, 0x1d, 0x40, 0xa3, 0xe1, 0x1c, 0x31, 0x6d, 0x2d, 0xb2, 70
              });
             this.m_ConnectionPointContainer.FindConnectionPoint(ref eventsInterfaceId, out ppCP);
-            this.m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)ppCP;
+            this.m_ConnectionPoint = ppCP;
             this.m_aEventSinkHelpers = new ArrayList();
         }
 
