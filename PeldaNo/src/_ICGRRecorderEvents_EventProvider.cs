@@ -30,7 +30,7 @@ namespace PeldaNo {
             System.Runtime.InteropServices.ComTypes.IConnectionPoint pConnectionPoint = null;
             // Advise hands each sink to the connection point found for this identifier, so a sink
             // has to implement the outgoing interface the identifier names.
-            System.Guid tmp_guid = new System.Guid(new byte[] {
+            System.Guid eventsInterfaceId = new System.Guid(new byte[] {
                         249,
                         205,
                         182,
@@ -51,10 +51,9 @@ namespace PeldaNo {
             // collected, Target is null, the cast yields null and the call below throws a
             // NullReferenceException. Init is reached only while m_ConnectionPoint is null, that
             // is on the first subscribe or after every handler has been removed.
-            System.Runtime.InteropServices.ComTypes.IConnectionPointContainer tmp_container = ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(m_wkConnectionPointContainer.Target));
             // If the container has no connection point for the identifier, this throws and
             // m_ConnectionPoint stays null, so the subscribe fails without tracking a sink.
-            tmp_container.FindConnectionPoint(ref tmp_guid, out pConnectionPoint);
+            ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(m_wkConnectionPointContainer.Target)).FindConnectionPoint(ref eventsInterfaceId, out pConnectionPoint);
             m_ConnectionPoint = pConnectionPoint;
             // A fresh list is created each time, so sinks advised on an earlier, released
             // connection point are never carried over.
