@@ -24,9 +24,8 @@ namespace BraleNex
             // Identifies the source interface whose connection point FindConnectionPoint looks up
             // on the container.
             System.Guid IID = new System.Guid("9d306576-475c-4f02-b9a8-b34e84e91107");
-            IConnectionPointContainer wk_CPC = ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(m_wkConnectionPointContainer.Target));
-            wk_CPC.FindConnectionPoint(ref IID, out pCP);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(pCP));
+            ((IConnectionPointContainer)m_wkConnectionPointContainer.Target).FindConnectionPoint(ref IID, out pCP);
+            m_ConnectionPoint = pCP;
             // Prepare the list of EventSinks
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
