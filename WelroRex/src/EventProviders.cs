@@ -26,7 +26,7 @@ namespace WelroRex
       // connection point on the container.
       Guid _uuid = new Guid(new byte[] { 251, 214, 200, 0x2c, 0x6a, 3, 0x98, 0x49, 0x81, 0xb9, 60, 30, 0x2a, 0x25, 0x81, 0x53 });
       this.m_ConnectionPointContainer.FindConnectionPoint(ref _uuid, out pCP);
-      this.m_ConnectionPoint = (IConnectionPoint)pCP;
+      this.m_ConnectionPoint = pCP;
       // The list is created together with the connection point. Both stay null until the first
       // subscription, and return to null after the last one is removed.
       this.m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -187,7 +187,7 @@ namespace WelroRex
       // Same pattern as the connector provider, here for this source interface's IID.
       Guid _uuid = new Guid(new byte[] { 0x99, 0xc2, 0x5b, 0xf5, 0xac, 0x49, 0xad, 0x47, 190, 0x9d, 0xf4, 0x55, 0xe1, 0x7a, 0x24, 0x45 });
       this.m_ConnectionPointContainer.FindConnectionPoint(ref _uuid, out pCP);
-      this.m_ConnectionPoint = (IConnectionPoint)pCP;
+      this.m_ConnectionPoint = pCP;
       this.m_aEventSinkHelpers = new System.Collections.ArrayList();
     }
 
