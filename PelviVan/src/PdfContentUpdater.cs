@@ -373,8 +373,7 @@ namespace PelviVan
 			string script;
 			if( type == 0)
 			{
-				string str1 = secs.ToString( CultureInfo.InvariantCulture);
-				script = String.Format(Resources.Script, width, height, str1, 50);
+				script = String.Format(Resources.Script, width, height, secs.ToString( CultureInfo.InvariantCulture), 50);
 			}
 			else if( type < 0)
 			{

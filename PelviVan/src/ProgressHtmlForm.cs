@@ -127,7 +127,7 @@ namespace PelviVan
             Logger.OutputString("SaveDocAsHtml");
             using (WordDocCopy wordDocCopy = new WordDocCopy())
             {
-                object outputFileName = (object)_params.OutHtmlMain;
+                object outputFileName = _params.OutHtmlMain;
                 object fileFormat;
                 // Filtered HTML is used only when the format option is 0 and the Word version is
                 // at least 11.
