@@ -137,7 +137,7 @@ namespace PelviVan {
                     string sID = m.Groups[3].Captures[0].Value;
                     // Only objects with the in-place button class id are replaced; any other
                     // embedded object is left as Word wrote it.
-                    if (!(sClass.Trim(new char[] { '"' }) != INPLACE_BT_CLSID)) {
+                    if (sClass.Trim(new char[] { '"' }) == INPLACE_BT_CLSID) {
                         ulong time = ExtractBookmarkTimeFromParams(m.Captures[0].Value);
                         Logger.OutputString("HTML process: find marker time in dcr");
                         int idx = -1;
@@ -215,7 +215,7 @@ namespace PelviVan {
                     m.Groups[2].Success) {
                     string sClass = m.Groups[2].Captures[0].Value;
                     string sID = m.Groups[3].Captures[0].Value;
-                    if (!(sClass.Trim(new char[] { '"' }) != INPLACE_BT_CLSID)) {
+                    if (sClass.Trim(new char[] { '"' }) == INPLACE_BT_CLSID) {
                         ulong time = ExtractBookmarkTimeFromParams(m.Captures[0].Value);
                         Logger.OutputString("HTML process: find marker time in dcr");
                         int idx = -1;
