@@ -348,20 +348,20 @@ namespace PelviVan
             Logger.OutputString("PdfExpAdobe_PostProcessing");
             try
             {
-                var obj = new PdfContentUpdater();
+                var updater = new PdfContentUpdater();
 
-                obj.Process(_params.TmpRtfOrPdf,
-                            _params.OutPdf,
-                            _params.OutWmv,
-                            _params.IsEmbedded,
-                            _UseVideoInMedia,
-                            _shapes,
-                            OnMovieProgress,
-                            sb);
+                updater.Process(_params.TmpRtfOrPdf,
+                                _params.OutPdf,
+                                _params.OutWmv,
+                                _params.IsEmbedded,
+                                _UseVideoInMedia,
+                                _shapes,
+                                OnMovieProgress,
+                                sb);
 
                 // The internal log is written only after an unexpected condition or when the
                 // Log_PdfExp option is set. On failure it is always written, below.
-                if(obj._bWasUnexpCond || Options.m_intOpts[OptionsValue.Log_PdfExp] != 0)
+                if(updater._bWasUnexpCond || Options.m_intOpts[OptionsValue.Log_PdfExp] != 0)
                 {
                     Logger.OutputString("{0}--- End of PdfContentUpdater internal log. ---", sb);
                 }
@@ -390,13 +390,13 @@ namespace PelviVan
                     // shape in the PDF to its entry in _shapes.
                     int iUUID = _shapes.Count;
                     var strUUID = @"12FC3F62-1AF8-4c04-84DB-4D37D5474FF7" + iUUID.ToString();
-                    var i = new PdfButtonInfo();
+                    var info = new PdfButtonInfo();
 
-                    i.time = player.Time;
-                    i.seconds = GetButtonTime(player.Time, out i.offset, out i.name);
+                    info.time = player.Time;
+                    info.seconds = GetButtonTime(player.Time, out info.offset, out info.name);
                     // The player's own name replaces the name found from the time list.
-                    i.name = player.Name;
-                    _shapes.Add(iUUID, i);
+                    info.name = player.Name;
+                    _shapes.Add(iUUID, info);
 
                     shape.AlternativeText = strUUID;
                 }
