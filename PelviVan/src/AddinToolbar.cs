@@ -779,10 +779,10 @@ namespace PelviVan
                 if (Options.m_intOpts[OptionsValue.DCRToolBarPositionMode] != 0)
                 {
                     // show it as the last
-                    int num = 0;
+                    int maxRow = 0;
                     foreach (Office.CommandBar item in Globals.ThisAddIn.WordAppl.CommandBars)
-                        num = Math.Max(num, item.RowIndex);
-                    m_commandBar.RowIndex = num + 1;
+                        maxRow = Math.Max(maxRow, item.RowIndex);
+                    m_commandBar.RowIndex = maxRow + 1;
                     m_commandBar.Position = Office.MsoBarPosition.msoBarTop;
                 }
                 else

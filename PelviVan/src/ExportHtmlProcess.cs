@@ -274,29 +274,29 @@ namespace PelviVan
         /// </summary>
         internal static bool GetSaveFileName(IWin32Window wndParent, string filters, string title, string ext, ref string outFN, ref string outLocation)
         {
-            var OutFileDlg1 = new SaveFileDialogWithLocation();
+            var dlg = new SaveFileDialogWithLocation();
 
-            OutFileDlg1.DefaultExt = ext;
-            OutFileDlg1.Filter = filters;
-            OutFileDlg1.Title = title;
-            OutFileDlg1.FileName = outFN;
-            OutFileDlg1.WmvLocation = Options.m_stringOpts[OptionsValue.HtmlOutputTempWebLocation];
-            OutFileDlg1.WmvLocationSet = Options.m_stringsOpts[OptionsValue.HtmlOutputTempWebLocationSet];
-            OutFileDlg1.InitialDirectory = Path.GetDirectoryName(outFN);
+            dlg.DefaultExt = ext;
+            dlg.Filter = filters;
+            dlg.Title = title;
+            dlg.FileName = outFN;
+            dlg.WmvLocation = Options.m_stringOpts[OptionsValue.HtmlOutputTempWebLocation];
+            dlg.WmvLocationSet = Options.m_stringsOpts[OptionsValue.HtmlOutputTempWebLocationSet];
+            dlg.InitialDirectory = Path.GetDirectoryName(outFN);
 
-            if (OutFileDlg1.ShowDialog(wndParent) != DialogResult.OK)
+            if (dlg.ShowDialog(wndParent) != DialogResult.OK)
                 return false;
 
-            outFN = OutFileDlg1.FileName;
+            outFN = dlg.FileName;
 
             // The trimmed location is saved as the new default even when it is empty.
-            outLocation = OutFileDlg1.WmvLocation.Trim();
+            outLocation = dlg.WmvLocation.Trim();
             Options.m_stringOpts[OptionsValue.HtmlOutputTempWebLocation] = outLocation;
 
             if (outLocation.Length == 0)
                 return true;
 
-            var Locs = new List<string>(OutFileDlg1.WmvLocationSet);
+            var Locs = new List<string>(dlg.WmvLocationSet);
             foreach (var s in Locs)
             {
                 // The comparison ignores case, so a location that differs only in case is not

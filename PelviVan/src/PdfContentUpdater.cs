@@ -398,7 +398,7 @@ namespace PelviVan
 			_pageIndex = 1;
 			while (_pageIndex <= pageCount)
 			{
-				int num = _reader.GetPageSizeWithRotation(_pageIndex).Rotation;
+				int rotation = _reader.GetPageSizeWithRotation(_pageIndex).Rotation;
 				var boxCrop = _reader.GetCropBox(_pageIndex);
 				var boxPage = _reader.GetPageSize(_pageIndex);
 				_pageDict = _reader.GetPageN(_pageIndex);
