@@ -175,7 +175,7 @@ namespace NorvaLia
                     long lLength = m_LogStrmWr.BaseStream.Length;
                     // Trimming applies only to the hidden file. Above 1 MB the last 512 KB is
                     // kept; e.g. a 1,100,000-byte file is read from offset 575,712.
-                    if (!bUseDebug && lLength > 1024 * 1024)
+                    if (!bUseDebug && lLength > Options.LOGGER_MAX_LOG_SIZE)
                     {
                         try
                         {
