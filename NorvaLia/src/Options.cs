@@ -194,7 +194,7 @@ namespace NorvaLia
         /// </summary>
         public const int LOGGER_MAX_LOG_SIZE = 1048576;
         /// <summary>
-        /// These match the Video (4) and Audio (15) defaults in m_ItemsDescr.
+        /// The Video and Audio defaults in m_ItemsDescr.
         /// </summary>
         public const int DefVideo = 4;
         public const int DefAudio = 15;
@@ -536,8 +536,8 @@ namespace NorvaLia
         /// </summary>
         public static readonly OptionsItemDescr[] m_ItemsDescr = new OptionsItemDescr[]
 		{
-			new OptionsItemDescr(OptionsValue.ovVideo, 'I', "Video", 4, ""),
-			new OptionsItemDescr(OptionsValue.ovAudio, 'I', "Audio", 15, ""),
+			new OptionsItemDescr(OptionsValue.ovVideo, 'I', "Video", DefVideo, ""),
+			new OptionsItemDescr(OptionsValue.ovAudio, 'I', "Audio", DefAudio, ""),
 			new OptionsItemDescr(OptionsValue.ovShowDate, 'I', "ShowDateOnBookmark", 0, ""),
 			new OptionsItemDescr(OptionsValue.ovUseDebug, 'I', "UseDebugLog", 0, ""),
 			new OptionsItemDescr(OptionsValue.ovAccording, 'I', "AccordingFileName", 0, ""),
