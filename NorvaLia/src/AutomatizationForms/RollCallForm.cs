@@ -442,13 +442,13 @@ namespace NorvaLia.AutomatizationForms
                                   rollCall.Deputies.DeputieNameColumn.ColumnName,
                                   EZ_Std.DoubleApost(deputiesGridView.Rows[index - 1].Cells[0].Value.ToString())))[0] as RollCall.DeputiesRow;
 
-                long num1 = row1.Order;
-                long num2 = row2.Order;
+                long order1 = row1.Order;
+                long order2 = row2.Order;
                 // The second row is parked on -1 first, so the two rows never hold the same Order
                 // value at once. Example: Orders 3 and 4 become 4 and -1, then 4 and 3.
                 row2.Order = -1;
-                row1.Order = num2;
-                row2.Order = num1;
+                row1.Order = order2;
+                row2.Order = order1;
 
                 // Re-sort by the swapped Order values, then keep the same column current on the
                 // row's new position.
@@ -490,13 +490,13 @@ namespace NorvaLia.AutomatizationForms
                                   rollCall.Deputies.DeputieNameColumn.ColumnName,
                                   EZ_Std.DoubleApost(deputiesGridView.Rows[index + 1].Cells[0].Value.ToString())))[0] as RollCall.DeputiesRow;
 
-                long num1 = row1.Order;
-                long num2 = row2.Order;
+                long order1 = row1.Order;
+                long order2 = row2.Order;
                 // Same three-step swap as in ExecuteUpButton: the lower row is parked on -1 so the
                 // two Order values are never equal mid-swap.
                 row2.Order = -1;
-                row1.Order = num2;
-                row2.Order = num1;
+                row1.Order = order2;
+                row2.Order = order1;
 
                 deputiesGridView.Sort(deputiesGridView.Columns["Order"], ListSortDirection.Ascending);
                 deputiesGridView.CurrentCell = deputiesGridView.Rows[index + 1].Cells[colInx];
