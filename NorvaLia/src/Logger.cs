@@ -300,11 +300,11 @@ namespace NorvaLia
                 sbReturning.AppendLine ();
                 // Both hives are listed for each product key, since settings may be stored per
                 // machine or per user.
-                RegistryKey[] CurUsers = { Registry.LocalMachine, Registry.CurrentUser };
+                RegistryKey[] RootKeys = { Registry.LocalMachine, Registry.CurrentUser };
                 String[] DCR_SvcNames = { "Software\\NorvaLia\\CALRAFEN", "Software\\NorvaLia\\LibertyMeetingPlayer", "Software\\NorvaLia\\LibertyMeetingRecorder" };
-                foreach (RegistryKey CurUser in CurUsers)
+                foreach (RegistryKey RootKey in RootKeys)
                     foreach (String sDCRName in DCR_SvcNames)
-                        EZ_Std.RegTreeForPrint32and64 (sbReturning, CurUser, sDCRName, 100);
+                        EZ_Std.RegTreeForPrint32and64 (sbReturning, RootKey, sDCRName, 100);
                 EZ_Std.RegTreeForPrint32and64 (sbReturning, Registry.ClassesRoot, "TypeLib\\{08B684B5-FCA9-4E08-A4DA-2414AE720491}", 100);
                 EZ_Std.RegTreeForPrint32and64 (sbReturning, Registry.ClassesRoot, "TypeLib\\{3598BA42-A550-4C93-854C-13FF2B53E99E}", 100);
                 EZ_Std.RegTreeForPrint32and64 (sbReturning, Registry.ClassesRoot, "TypeLib\\{3C3A3746-9246-49EE-BA4C-112AB5349CD2}", 100);
