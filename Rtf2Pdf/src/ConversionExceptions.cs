@@ -13,7 +13,7 @@ namespace NorvaLia
         /// </summary>
         public DocumentExceptionEx(iTextSharp.text.DocumentException ex) : base(ex.Message, ex)
 		{
-            HResult = unchecked((int)0xE0000005);
+            HResult = (int)PdfError.pdfErrorCreatePDF;
 		}
 	}
 
@@ -27,7 +27,7 @@ namespace NorvaLia
 		/// </summary>
 		public RtfException(string message) : base(message)
 		{
-            HResult = unchecked((int)0xE0000006);
+            HResult = (int)PdfError.pdfErrorParseRTF;
 		}
 	}
 }

@@ -73,17 +73,16 @@ namespace NorvaLia
            
             if (!File.Exists(txtFile))
             {
-                // These are custom HRESULTs. unchecked is needed because the constants exceed the
-                // int range.
-                throw new COMException("Input file is not exists.", unchecked((int)0xE0000001));
+                // These are custom HRESULTs, the values of PdfError.
+                throw new COMException("Input file is not exists.", (int)PdfError.pdfErrorSourceNotExists);
             }
             if (IsEmbedded && !File.Exists(wmFile))
             {
-                throw new COMException("Input WM file is not exists.", unchecked((int)0xE0000002));
+                throw new COMException("Input WM file is not exists.", (int)PdfError.pdfErrorWmNotExists);
             }
             else if (!IsEmbedded && !File.Exists(Path.ChangeExtension(pdfFile, "WMV")))
             {
-                throw new COMException("Input WM file is not exists.", unchecked((int)0xE0000002));
+                throw new COMException("Input WM file is not exists.", (int)PdfError.pdfErrorWmNotExists);
             }
 
             _convertLog.AppendFormat("--- CultureInfo before changing: [{0}], UseUserOverride = {1}\r\n", CultureInfo.CurrentCulture.EnglishName, CultureInfo.CurrentCulture.UseUserOverride);

@@ -12,12 +12,12 @@ namespace NorvaLia
 		/// </summary>
 		public TxtParseException()
 		{
-			HResult = unchecked((int)0xE0000004);
+			HResult = (int)PdfError.pdfErrorParse;
 		}
 
 		public TxtParseException(string message) : base(message)
 		{
-            HResult = unchecked((int)0xE0000004);
+            HResult = (int)PdfError.pdfErrorParse;
 		}
 	}
 }
