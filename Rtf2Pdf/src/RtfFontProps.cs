@@ -193,18 +193,17 @@ namespace NorvaLia
 
 		public iTextSharp.text.Font PdfFont(System.Drawing.Color[] colors, RtfFontDef[] fonts)
 		{
-			// Bit values 1, 2, 4 and 8 match the bold, italic, underline and strike style flags of
-			// the iTextSharp font.
+			// The bold, italic, underline and strike style flags of the iTextSharp font.
 			int style = 0;
 
 			if(Bold)
-				style |= 1;
+				style |= iTextSharp.text.Font.BOLD;
 			if(Italic)
-				style |= 2;
+				style |= iTextSharp.text.Font.ITALIC;
 			if(Underline)
-				style |= 4;
+				style |= iTextSharp.text.Font.UNDERLINE;
 			if(Striked)
-				style |= 8;
+				style |= iTextSharp.text.Font.STRIKETHRU;
 
 			iTextSharp.text.BaseColor color = iTextSharp.text.BaseColor.Black;
 

@@ -22,8 +22,8 @@ namespace NorvaLia
 			// FileMode.Create overwrites any existing PDF with the same name.
 			FileStream fs = new FileStream(_pdfFN, FileMode.Create);
 			pdfWriter = PdfWriter.GetInstance(pdfDoc,fs);
-			// The character '5' sets the PDF version written in the header.
-			pdfWriter.PdfVersion='5';
+			// VERSION_1_5 sets the PDF version written in the header.
+			pdfWriter.PdfVersion=PdfWriter.VERSION_1_5;
 			pdfDoc.Open();
 		}
 

@@ -508,8 +508,8 @@ namespace NorvaLia
 			g.Dispose();
 			bmp.Dispose();
 			img2.BorderWidth = 1;
-			// A border value of 15 sets all four sides: top, bottom, left and right.
-			img2.Border = 15;
+			// BOX sets all four sides: top, bottom, left and right.
+			img2.Border = Rectangle.BOX;
 			img2.ScaleToFit(width, height);
 			Chunk cImage = new Chunk(img2, 0, 0, true);
 			if (_rtfState.ParaProps.InTable)
