@@ -302,7 +302,7 @@ namespace NorvaLia
                 // This name must match both the local destination set on the time chunk and the
                 // bookmark added at the end of this method. Otherwise the outline entry has
                 // nothing to jump to.
-                String destination = "Docket No." + docket.Number.ToString();
+                String destination = "Docket No." + docket.Number;
 
                 Chunk destinationMarker = new Chunk(docket.Date.ToLongTimeString(), _font);
                 destinationMarker.SetLocalDestination(destination);
@@ -315,7 +315,7 @@ namespace NorvaLia
                 Paragraph p = new Paragraph();
 
                 Phrase f1 = new Phrase("Docket No.: ", _fontBold);
-                Phrase f2 = new Phrase(docket.Number.ToString() + "\n", _font);
+                Phrase f2 = new Phrase(docket.Number + "\n", _font);
 
                 p.Add(f1);
                 p.Add(f2);
@@ -337,8 +337,7 @@ namespace NorvaLia
         [ComVisible(false)]
         private void AddDate(Document doc, ManualBookmark bookmark)
         {            
-            Paragraph p = new Paragraph(bookmark.Date.ToLongDateString(), _fontBold);
-            doc.Add(p);
+            doc.Add(new Paragraph(bookmark.Date.ToLongDateString(), _fontBold));
         }
 
         [ComVisible(false)]
@@ -375,11 +374,9 @@ namespace NorvaLia
             // speaker prefix.
             if (bookmark.Person.Length != 0)
             {
-                Chunk c = new Chunk(bookmark.Person + ": ", _fontBold);                
-                n.Add(c);
+                n.Add(new Chunk(bookmark.Person + ": ", _fontBold));
             }  
-            Chunk note = new Chunk(bookmark.Note, _font);
-            n.Add(note);
+            n.Add(new Chunk(bookmark.Note, _font));
                               
             table.DefaultCell.HorizontalAlignment = Element.ALIGN_LEFT;
             table.AddCell(n);

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 
-using ComNamedType = System.Runtime.InteropServices.ComTypes;
 using WelroRex;
 using System.IO;
 

@@ -50,8 +50,7 @@ namespace NorvaLia
 	    /// </summary>
 	    public override void RtfText(string text) {
 			iTextSharp.text.Font font = iTextSharp.text.FontFactory.GetFont("Helvetica", 11, iTextSharp.text.Font.NORMAL);
-			Paragraph pdfparagraph = new Paragraph(text, font);
-			pdfDoc.Add(pdfparagraph);
+			pdfDoc.Add(new Paragraph(text, font));
 		}
 	}
 }

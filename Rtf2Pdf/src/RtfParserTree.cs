@@ -352,8 +352,7 @@ namespace NorvaLia
 					{
 						// The ten characters removed are "HYPERLINK " including the trailing
 						// space. Surrounding quotes are then trimmed from the target.
-						string hyperlink = key.Remove(0, 10).Trim(new char[] { '\"' });
-						_rtfState.HyperLink = hyperlink;
+						_rtfState.HyperLink = key.Remove(0, 10).Trim(new char[] { '\"' });
 						return true; 
 					}
 				}
@@ -1091,7 +1090,7 @@ namespace NorvaLia
 			}
 			else if (text[0] == _genericTypeLink)
 			{
-                PdfAction pdfAction = new PdfAction("" + text.Substring(1));
+                PdfAction pdfAction = new PdfAction(text.Substring(1));
                 Rectangle rect2 = rect;
                 // The link rectangle is taken from the chunk's rectangle with its bottom moved
                 // down by half its height. Because this changes the passed rectangle, rect is
