@@ -314,18 +314,18 @@ namespace NorvaLia
 
                 Paragraph p = new Paragraph();
 
-                Phrase f1 = new Phrase("Docket No.: ", _fontBold);
-                Phrase f2 = new Phrase(docket.Number + "\n", _font);
+                Phrase numberLabel = new Phrase("Docket No.: ", _fontBold);
+                Phrase numberText = new Phrase(docket.Number + "\n", _font);
 
-                p.Add(f1);
-                p.Add(f2);
+                p.Add(numberLabel);
+                p.Add(numberText);
 
                 foreach (Person person in docket.Persons)
                 {
-                    Phrase f3 = new Phrase(person.Type + ": ", _fontBold);
-                    Phrase f4 = new Phrase(person.Name + "\n", _font);
-                    p.Add(f3);
-                    p.Add(f4);
+                    Phrase typeLabel = new Phrase(person.Type + ": ", _fontBold);
+                    Phrase nameText = new Phrase(person.Name + "\n", _font);
+                    p.Add(typeLabel);
+                    p.Add(nameText);
                 }
 
                 doc.Add(p);
