@@ -500,17 +500,17 @@ namespace NorvaLia
 			System.Drawing.Font fnt = new System.Drawing.Font("Arial", fontSize);
 			g.DrawString("Lost Object", fnt, Brushes.Black, new RectangleF(0, 0, width * 3, height * 3), format);
 
-			Image img2 = PdfUtils.GetImage(bmp, Color.White);
-			// The picture is in img2 now, so the drawing objects are released.
+			Image lostObjectImage = PdfUtils.GetImage(bmp, Color.White);
+			// The picture is in lostObjectImage now, so the drawing objects are released.
 			fnt.Dispose();
 			format.Dispose();
 			g.Dispose();
 			bmp.Dispose();
-			img2.BorderWidth = 1;
+			lostObjectImage.BorderWidth = 1;
 			// BOX sets all four sides: top, bottom, left and right.
-			img2.Border = Rectangle.BOX;
-			img2.ScaleToFit(width, height);
-			Chunk cImage = new Chunk(img2, 0, 0, true);
+			lostObjectImage.Border = Rectangle.BOX;
+			lostObjectImage.ScaleToFit(width, height);
+			Chunk cImage = new Chunk(lostObjectImage, 0, 0, true);
 			if (_rtfState.ParaProps.InTable)
 				_tableInfo.Add(cImage);
 			else
@@ -1091,12 +1091,12 @@ namespace NorvaLia
 			else if (text[0] == _genericTypeLink)
 			{
                 PdfAction pdfAction = new PdfAction(text.Substring(1));
-                Rectangle rect2 = rect;
+                Rectangle linkRect = rect;
                 // The link rectangle is taken from the chunk's rectangle with its bottom moved
                 // down by half its height. Because this changes the passed rectangle, rect is
                 // modified as well.
-                rect2.Bottom -= rect2.Height / 2;
-                PdfAnnotation link = PdfAnnotation.CreateLink(writer, rect2, PdfName.Highlight, pdfAction);
+                linkRect.Bottom -= linkRect.Height / 2;
+                PdfAnnotation link = PdfAnnotation.CreateLink(writer, linkRect, PdfName.Highlight, pdfAction);
                 link.BorderStyle = new PdfBorderDictionary(0, PdfBorderDictionary.STYLE_SOLID);
                 writer.AddAnnotation(link);
             }
