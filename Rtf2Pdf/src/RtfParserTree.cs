@@ -728,20 +728,20 @@ namespace NorvaLia
 			WMUtils.IWMHeaderInfo pHeaderInfo = (WMUtils.IWMHeaderInfo)pReader;
 
 			short wStreamNum = 0;
-			short cchNameLen = 0;
+			short cbLength = 0;
 			object value = null;
-			WMUtils.AttrDataType dateType;
+			WMUtils.AttrDataType dataType;
 
 			// The first call passes a null buffer to learn the attribute type and byte length. The
 			// second call fills a pinned value of that type.
-			pHeaderInfo.GetAttributeByName(ref wStreamNum, @"Duration", out dateType, IntPtr.Zero, ref cchNameLen);
+			pHeaderInfo.GetAttributeByName(ref wStreamNum, @"Duration", out dataType, IntPtr.Zero, ref cbLength);
 
 			// Allocate a byte array to hold the attribute data.
-			switch (dateType)
+			switch (dataType)
 			{
 				case WMUtils.AttrDataType.BINARY:
 				case WMUtils.AttrDataType.STRING:
-					value = new byte[cchNameLen];
+					value = new byte[cbLength];
 					break;
 				case WMUtils.AttrDataType.GUID:
 					value = Guid.NewGuid();
@@ -757,7 +757,7 @@ namespace NorvaLia
 					value = (ushort)0;
 					break;
 				default:
-					throw new InvalidOperationException(string.Format("Not supported data type: {0}", dateType.ToString()));
+					throw new InvalidOperationException(string.Format("Not supported data type: {0}", dataType.ToString()));
 			}
 
 			// The boxed value is pinned so the native reader can write straight into it through
@@ -766,9 +766,9 @@ namespace NorvaLia
 			try
 			{
 				IntPtr valuePointer = valueGCHandle.AddrOfPinnedObject();
-				pHeaderInfo.GetAttributeByName(ref wStreamNum, @"Duration", out dateType, valuePointer, ref cchNameLen);
+				pHeaderInfo.GetAttributeByName(ref wStreamNum, @"Duration", out dataType, valuePointer, ref cbLength);
 
-				switch (dateType)
+				switch (dataType)
 				{
 					case WMUtils.AttrDataType.BOOL:
 						value = (uint)value != 0;
