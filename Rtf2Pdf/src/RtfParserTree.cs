@@ -795,7 +795,7 @@ namespace NorvaLia
 
 		public RtfFontDef[] GetFontTable(RtfTree tree)
 		{
-			List<RtfFontDef> lsTmp = new List<RtfFontDef>();
+			List<RtfFontDef> fontList = new List<RtfFontDef>();
 
 			RtfTreeNode docNode = tree.RootNode.FirstChild;
 			bool isFound = false;
@@ -843,18 +843,18 @@ namespace NorvaLia
 
 				// The list grows so that index f equals the font number. Gaps are filled with
 				// default definitions, and a repeated number overwrites the earlier entry.
-				while (lsTmp.Count <= fontIndex)
+				while (fontList.Count <= fontIndex)
 				{
-					lsTmp.Add(new RtfFontDef());
+					fontList.Add(new RtfFontDef());
 				}
-				lsTmp[fontIndex] = font;
+				fontList[fontIndex] = font;
 			}
 
-			RtfFontDef[] fonts = new RtfFontDef[lsTmp.Count];
-			for (int i1 = 0; i1 < lsTmp.Count; ++i1)
+			RtfFontDef[] fonts = new RtfFontDef[fontList.Count];
+			for (int index = 0; index < fontList.Count; ++index)
 			{
-				fonts[i1] = lsTmp[i1];
-				fonts[i1].InitEncoding(tree.GetEncoding());
+				fonts[index] = fontList[index];
+				fonts[index].InitEncoding(tree.GetEncoding());
 			}
 
 			return fonts;
