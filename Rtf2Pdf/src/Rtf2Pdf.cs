@@ -148,7 +148,7 @@ namespace NorvaLia
         }
 
         [ComVisible(false)]
-        private void ConvertRtfToPdf2(string rtfFile, string wmFile, string pdfFile)
+        private void ConvertRtfToPdfTextOnly(string rtfFile, string wmFile, string pdfFile)
         {
             try
             {
