@@ -1,5 +1,5 @@
 // Stand-in for the NRtfTree RTF library (Net.Sgoliver.NRtfTree.Core), which NuGet does not serve.
-// Written from the calls of 009 Rtf2Pdf only: it reads an RTF file into a tree of groups, keywords,
+// Written from the calls of Rtf2Pdf only: it reads an RTF file into a tree of groups, keywords,
 // control symbols and text runs, and gives the colour table and the document code page.
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,5 +1,5 @@
 // Stand-in for the NRtfTree RTF library (Net.Sgoliver.NRtfTree.Util), which NuGet does not serve.
-// Written from the calls of 009 Rtf2Pdf only: reads pictures ({\pict ...}) and OLE objects
+// Written from the calls of Rtf2Pdf only: reads pictures ({\pict ...}) and OLE objects
 // ({\object ...}) out of the tree built by RtfTree.
 using System;
 using System.Drawing.Imaging;
