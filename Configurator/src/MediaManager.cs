@@ -283,7 +283,7 @@ namespace Configurator
 	        for (int i = 0; i < nSamples; i++)
 	        {
                 // Check if we have a VBR or not:
-                int nFmt = isVBR ? (5000 * numVBRPasses) : 0;
+                int nFmt = isVBR ? (ProfileStream.VBR_OFFSET * numVBRPasses) : 0;
 
                 // get the description of the CBR format:
                 int nLength = 0;

@@ -41,7 +41,7 @@ namespace Configurator
 	 
 		// Таблица соответствия строки в гриде номеру кнопки.
 		// Состоит из строк, для которых флаг активности не RdOnly
-		private readonly int[] m_aiLinesToActions = new int[8];
+		private readonly int[] m_aiLinesToActions = new int[(int)HotKeysOptions.Actions.NumbOfActions];
 
 //-----------------------------------------------------------------------------
 
@@ -104,7 +104,7 @@ namespace Configurator
 
 			// Action 0 is never listed, which lets LineToAction use 0 for "no line selected". At
 			// most 7 of the 8 slots in the line map are filled.
-			for (int i=1; i<8; i++)
+			for (int i=1; i<(int)HotKeysOptions.Actions.NumbOfActions; i++)
 			{
 				if (m_CurrOptions.m_abIsActiEnable[i])
 				{

@@ -61,7 +61,7 @@ namespace Configurator
             if (!IsDirty)
                 return true;
 
-            _sortTypeActions = radioButtActiOrdManual.Checked ? 1 : 0;
+            _sortTypeActions = radioButtActiOrdManual.Checked ? (int)Options.SortingTypesActions.Manual : (int)Options.SortingTypesActions.Alphabetical;
             Options.m_intOpts[OptionsValue.DeputiesSortType] = _sortTypeActions;
             // Copy the grid into _actions before the settings are written.
             SaveCurrentToArray();
