@@ -82,17 +82,17 @@ namespace Configurator
             if (_codecInfo == null)
                 return 0;
 
-	        int numCodecs = -1;
-	        int cLayers;
+	        int defaultCodecIndex = -1;
+	        int numCodecs;
 
-	        int hr = _codecInfo.GetCodecInfoCount(WMMEDIATYPE_Audio,out cLayers);
+	        int hr = _codecInfo.GetCodecInfoCount(WMMEDIATYPE_Audio,out numCodecs);
 	        if (hr<0) 
 		        return hr;
 
             comboCodec.Items.Clear();
 
             int i;
-            for (i = 0; i < cLayers; i++)
+            for (i = 0; i < numCodecs; i++)
             {
                 int cchName = 0;
                 // The first call passes a null buffer so the codec reports the name length in
@@ -123,7 +123,7 @@ namespace Configurator
                         // Voice codecs are listed but never chosen as the default; the default is
                         // the last non-voice codec with formats, by codec index.
                         if (!codecName.Contains("voice"))
-                            numCodecs = i;
+                            defaultCodecIndex = i;
                         comboCodec.Items.Add(new ComboBoxItem(pwzName.ToString(), i));
                     }
                 }
@@ -132,7 +132,7 @@ namespace Configurator
             nFormatStringIndex = stream.StreamFormatStringIndex;
 
             // Item codec index
-            int codecIndex = (stream.StreamCodecIndex >= 0) ? stream.StreamCodecIndex : numCodecs;
+            int codecIndex = (stream.StreamCodecIndex >= 0) ? stream.StreamCodecIndex : defaultCodecIndex;
             int idx = -1;
             // Find the combo item for the codec index:
             for (int j = 0; j < comboCodec.Items.Count; j++)
@@ -149,22 +149,22 @@ namespace Configurator
                 comboCodec.SelectedIndex = selIndex;
 
             
-            int indexer2 = 0;
+            int selectedCodecIndex = 0;
 
             try
             {
                 // SelectedItem is null when no codec was listed, so the cast throws; the stream's
                 // codec index is then reset to 0 and formats are still read for codec 0.
-                indexer2 = ((ComboBoxItem)comboCodec.SelectedItem).Data;
+                selectedCodecIndex = ((ComboBoxItem)comboCodec.SelectedItem).Data;
             }
             catch (Exception)
             {
-                stream.StreamCodecIndex = indexer2;
+                stream.StreamCodecIndex = selectedCodecIndex;
             }
             
             // The formats list is rebuilt for the selected codec, so on return it holds only that
             // codec's formats, not the last one scanned in the loop above.
-            hr = FillAudioFormatIdxToList(formats, indexer2, includeVBR);
+            hr = FillAudioFormatIdxToList(formats, selectedCodecIndex, includeVBR);
 
             if (hr < 0)
             {
@@ -184,14 +184,14 @@ namespace Configurator
             if (_codecInfo == null)
                 return 0;
 
-            int numCodecs = -1;
-	        int cLayers;
+            int defaultCodecIndex = -1;
+	        int numCodecs;
 
-	        int hr = _codecInfo.GetCodecInfoCount(WMMEDIATYPE_Video,out cLayers);
+	        int hr = _codecInfo.GetCodecInfoCount(WMMEDIATYPE_Video,out numCodecs);
 	        if (hr<0) 
 		        return hr;
 
-            for (int i = 0; i < cLayers; i++)
+            for (int i = 0; i < numCodecs; i++)
             {
                 int cchName = 4;
                 hr = _codecInfo.GetCodecName(WMMEDIATYPE_Video, i, null, ref cchName);
@@ -213,14 +213,14 @@ namespace Configurator
                 {
                     // set WMV9 codec as default selection
                     if (codecName.Contains("9") && !codecName.Contains("advanced"))
-                        numCodecs = i;
+                        defaultCodecIndex = i;
                     combo.Items.Add(new ComboBoxItem(pwzName.ToString(), i));
                 }
 
             }
 
             // Item codec index
-            int codecIndex = (stream.StreamCodecIndex >= 0) ? stream.StreamCodecIndex : numCodecs;
+            int codecIndex = (stream.StreamCodecIndex >= 0) ? stream.StreamCodecIndex : defaultCodecIndex;
             int idx = -1;
             // Find the combo item for the codec index:
             for (int j = 0; j < combo.Items.Count; j++)
@@ -277,10 +277,10 @@ namespace Configurator
         {
 	        // search the CODEC's Audio Formats:
             // -- first get how many formats this codec supports:
-            int nSamples = GetNumberOfFormatsSupported(WMMEDIATYPE_Audio, codecIndex, isVBR, numVBRPasses);
+            int numFormats = GetNumberOfFormatsSupported(WMMEDIATYPE_Audio, codecIndex, isVBR, numVBRPasses);
 
 	        // now cycle through the number of supported formats:
-	        for (int i = 0; i < nSamples; i++)
+	        for (int i = 0; i < numFormats; i++)
 	        {
                 // Check if we have a VBR or not:
                 int nFmt = isVBR ? (ProfileStream.VBR_OFFSET * numVBRPasses) : 0;
@@ -300,10 +300,10 @@ namespace Configurator
                 StringBuilder pwzDescription = new StringBuilder(nLength);
                 hr = _codecInfo.GetCodecFormatDesc(WMMEDIATYPE_Audio, codecIndex, i, out ppStreamConfig, pwzDescription, ref nLength);
 
-                string str = pwzDescription.ToString();
+                string description = pwzDescription.ToString();
 
 	            // only add items with no more than 2.0 channels
-                if (str.ToLower().IndexOf("2.1") < 0 && str.IndexOf("5.1") < 0 && str.IndexOf("7.1") < 0)
+                if (description.ToLower().IndexOf("2.1") < 0 && description.IndexOf("5.1") < 0 && description.IndexOf("7.1") < 0)
  	            {
                     int bitrate;
                     ppStreamConfig.GetBitrate(out bitrate);
@@ -312,7 +312,7 @@ namespace Configurator
                     if (!isVBR && bitrate >= 1000) // we don't need less than 1 kbits/s
                     {
                         // create a new Item to put in the combo box:
-                        items.Add(new ComboBoxItem(str, i + nFmt, bitrate));
+                        items.Add(new ComboBoxItem(description, i + nFmt, bitrate));
                     }
 	            }
 	        }
