@@ -668,16 +668,17 @@ namespace Configurator
 
         private void dataGridMembers_ColumnHeaderMouseDoubleClick(object sender, DataGridViewCellMouseEventArgs e)
         {
-            var w0 = ColumnMembers.Width;
+            var widthOrig = ColumnMembers.Width;
             dataGridMembers.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
-            var w1 = ColumnMembers.Width;
+            var widthCalc = ColumnMembers.Width;
             dataGridMembers.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
-            var w2 = ColumnMembers.Width;
+            var widthMax = ColumnMembers.Width;
             dataGridMembers.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
-            // w0 is the current width, w1 the content width, w2 the fill width. The fill width is
-            // used if it covers the content, else the current width if it does, else the content
-            // width. Example: w0=120, w1=200, w2=180 gives 200; w0=250 gives 250.
-            ColumnMembers.Width = w2 >= w1 ? w2 : w0 >= w1 ? w0 : w1;
+            // widthOrig is the current width, widthCalc the content width, widthMax the fill width.
+            // The fill width is used if it covers the content, else the current width if it does,
+            // else the content width. Example: widthOrig=120, widthCalc=200, widthMax=180 gives
+            // 200; widthOrig=250 gives 250.
+            ColumnMembers.Width = widthMax >= widthCalc ? widthMax : widthOrig >= widthCalc ? widthOrig : widthCalc;
         }
 
         private void dataGridMembers_SelectionChanged(object sender, EventArgs e)
