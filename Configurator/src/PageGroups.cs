@@ -466,7 +466,7 @@ namespace Configurator
         /// <summary>
         /// Both radio buttons share this handler, so one switch raises it twice.
         /// </summary>
-        private void checkBoxGroups_CheckedChanged(object sender, EventArgs e)
+        private void radioButtMembOrd_CheckedChanged(object sender, EventArgs e)
         {
             UpdateDirty();
             SetUpDownButtState();
@@ -1007,7 +1007,7 @@ namespace Configurator
             this.radioButtMembOrdSorted.TabIndex = 1;
             this.radioButtMembOrdSorted.Text = "Alphabetic";
             this.radioButtMembOrdSorted.UseVisualStyleBackColor = true;
-            this.radioButtMembOrdSorted.CheckedChanged += new System.EventHandler(this.checkBoxGroups_CheckedChanged);
+            this.radioButtMembOrdSorted.CheckedChanged += new System.EventHandler(this.radioButtMembOrd_CheckedChanged);
             // 
             // radioButtMembOrdManual
             // 
@@ -1019,7 +1019,7 @@ namespace Configurator
             this.radioButtMembOrdManual.TabStop = true;
             this.radioButtMembOrdManual.Text = "Manual";
             this.radioButtMembOrdManual.UseVisualStyleBackColor = true;
-            this.radioButtMembOrdManual.CheckedChanged += new System.EventHandler(this.checkBoxGroups_CheckedChanged);
+            this.radioButtMembOrdManual.CheckedChanged += new System.EventHandler(this.radioButtMembOrd_CheckedChanged);
             // 
             // panel1
             // 

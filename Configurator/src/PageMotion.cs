@@ -308,7 +308,7 @@ namespace Configurator
             DeleteAction();
         }
         //---------------------------------------------------------------
-        private void checkBoxMotion_CheckedChanged(object sender, EventArgs e)
+        private void radioButtActiOrd_CheckedChanged(object sender, EventArgs e)
         {
             UpdateDirty();
         }
@@ -610,7 +610,7 @@ namespace Configurator
             this.radioButtActiOrdSorted.TabIndex = 1;
             this.radioButtActiOrdSorted.Text = "Alphabetic";
             this.radioButtActiOrdSorted.UseVisualStyleBackColor = true;
-            this.radioButtActiOrdSorted.CheckedChanged += new EventHandler(this.checkBoxMotion_CheckedChanged);
+            this.radioButtActiOrdSorted.CheckedChanged += new EventHandler(this.radioButtActiOrd_CheckedChanged);
             //
             // radioButtActiOrdManual
             //
@@ -622,7 +622,7 @@ namespace Configurator
             this.radioButtActiOrdManual.TabStop = true;
             this.radioButtActiOrdManual.Text = "Manual";
             this.radioButtActiOrdManual.UseVisualStyleBackColor = true;
-            this.radioButtActiOrdManual.CheckedChanged += new EventHandler(this.checkBoxMotion_CheckedChanged);
+            this.radioButtActiOrdManual.CheckedChanged += new EventHandler(this.radioButtActiOrd_CheckedChanged);
             //
             // buttonUp
             //
