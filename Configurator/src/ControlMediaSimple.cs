@@ -44,8 +44,7 @@ namespace Configurator
                     // The format list is sorted, so position 0 is the first entry by name, not the
                     // lowest format index.
                     int idxFormat = 0;   // Select first possible format
-                    int formatIndex = ((ComboBoxItem)comboBoxAudioFormat.Items[idxFormat]).Data;
-                    _mediaManager.Audio.StreamFormatIndex = formatIndex;
+                    _mediaManager.Audio.StreamFormatIndex = ((ComboBoxItem)comboBoxAudioFormat.Items[idxFormat]).Data;
                     _mediaManager.Audio.StreamFormatStringIndex = idxFormat;
                     comboBoxAudioFormat.SelectedIndex = idxFormat;
                 }
@@ -72,8 +71,7 @@ namespace Configurator
         {
             try
             {
-                int codecIndex = ((ComboBoxItem)comboBoxVideoCodec.SelectedItem).Data;
-                _mediaManager.Video.StreamCodecIndex = codecIndex;
+                _mediaManager.Video.StreamCodecIndex = ((ComboBoxItem)comboBoxVideoCodec.SelectedItem).Data;
                 UpdateDirty();
             }
             catch (Exception) {}

@@ -238,8 +238,7 @@ namespace Configurator
         private void buttonStoreSysInfo_Click(object sender, EventArgs e)
         {
             // Suggests log_sys_dcr2.txt in the same folder as the log file shown in the text box.
-            string strFileName = Path.Combine(Path.GetDirectoryName(textBoxLogFile.Text), "log_sys_dcr2.txt");
-            saveFileDialog.FileName = strFileName;
+            saveFileDialog.FileName = Path.Combine(Path.GetDirectoryName(textBoxLogFile.Text), "log_sys_dcr2.txt");
             if (saveFileDialog.ShowDialog(this) != DialogResult.OK)
             {
                 return;

@@ -179,9 +179,8 @@ namespace Configurator
             if (row == null)
                 return null;
             // A null name cell becomes an empty string, and a null vote counts as true.
-            Deputy dep = new Deputy(ToString(row.Cells[0].Value),
-                                  ToBool(row.Cells[1].Value));
-            return dep;
+            return new Deputy(ToString(row.Cells[0].Value),
+                              ToBool(row.Cells[1].Value));
         }
 
         private void FillDeputies()
