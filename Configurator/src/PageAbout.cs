@@ -127,9 +127,9 @@ namespace Configurator
                 // fixed message, is shown instead.
                 if (ver < 0)
                 {
-                    string strHkcr2 = NoExceptions.GetRegistryString(Microsoft.Win32.Registry.ClassesRoot,
+                    string strCurVer = NoExceptions.GetRegistryString(Microsoft.Win32.Registry.ClassesRoot,
                         @"Word.Application\CurVer", null, "unable to read registry value");
-                    return String.Format("Unknown - {0}", strHkcr2);
+                    return String.Format("Unknown - {0}", strCurVer);
                 }
                 // Versions past the table, such as 17, show as "Unknown (17)" rather than going
                 // out of range.
@@ -145,14 +145,14 @@ namespace Configurator
         {
             get
             {
-                string strHkcr2 = NoExceptions.GetRegistryString(Microsoft.Win32.Registry.ClassesRoot,
+                string strCurVer = NoExceptions.GetRegistryString(Microsoft.Win32.Registry.ClassesRoot,
                     @"Word.Application\CurVer", null, String.Empty);
                 try
                 {
                     // Keeps the text after the last dot, so "Word.Application.14" parses as 14.
                     // Text with no dot is parsed whole, and empty text throws and ends as -1.
-                    strHkcr2 = strHkcr2.Substring(strHkcr2.LastIndexOf('.') + 1);
-                    int ver = Int32.Parse(strHkcr2);
+                    strCurVer = strCurVer.Substring(strCurVer.LastIndexOf('.') + 1);
+                    int ver = Int32.Parse(strCurVer);
                     // Values below 9 are treated as unknown and return -1.
                     if (ver >= 9)
                     {
