@@ -14,7 +14,7 @@ namespace NorvaLia
 {
     /// <summary>
     /// Standard helpers: registry wrapper and dumps, registry to XML and back, small string and
-    /// diagnostic utilities. Also reachable as EZ.Framework.Helpers.Standard.
+    /// diagnostic utilities.
     /// </summary>
     public class EZ_Std
     {
@@ -486,15 +486,5 @@ namespace NorvaLia
             foreach (XmlNode sub in node.SelectNodes("Key"))
                 RestoreRegKeyFromXmlNode(sub, root, subKey + @"\" + sub.Attributes["Name"].Value);
         }
-    }
-}
-
-namespace EZ.Framework.Helpers
-{
-    /// <summary>
-    /// The name under which the RTF converter imports the standard helpers.
-    /// </summary>
-    public abstract class Standard : NorvaLia.EZ_Std
-    {
     }
 }

@@ -7,7 +7,6 @@ using Net.Sgoliver.NRtfTree.Util;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using NorvaLia.Properties;
-using EZ_Std = EZ.Framework.Helpers.Standard;
 using System.Text;
 
 namespace NorvaLia
