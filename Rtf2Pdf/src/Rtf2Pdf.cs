@@ -301,7 +301,7 @@ namespace NorvaLia
                 // This name must match both the local destination set on the time chunk and the
                 // bookmark added at the end of this method. Otherwise the outline entry has
                 // nothing to jump to.
-                String destination = "Docket No." + docket.Number;
+                String destination = "Docket No." + docket.Number.ToString();
 
                 Chunk destinationMarker = new Chunk(docket.Date.ToLongTimeString(), _font);
                 destinationMarker.SetLocalDestination(destination);
@@ -314,7 +314,7 @@ namespace NorvaLia
                 Paragraph p = new Paragraph();
 
                 Phrase numberLabel = new Phrase("Docket No.: ", _fontBold);
-                Phrase numberText = new Phrase(docket.Number + "\n", _font);
+                Phrase numberText = new Phrase(docket.Number.ToString() + "\n", _font);
 
                 p.Add(numberLabel);
                 p.Add(numberText);
